@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+
+public class quest_giver : MonoBehaviour
+{
+    public quest quest;
+
+}
