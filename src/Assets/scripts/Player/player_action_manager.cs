@@ -205,10 +205,10 @@ public class player_action_manager : NetworkBehaviour
 			if (current_Target.GetComponent<player_action_manager>().iS_Attacking.Value)
 			{
 				StartCoroutine(tool_collision_());
-				GetComponent<player_movement>().add_Force_direction_public(value: false, -1, 2f, 0.2f);
+				GetComponent<player_movement>().add_Force_direction_public(state: false, -1, 2f, 0.2f);
 				return;
 			}
-			manager.instance.health_change_Player_ServerRpc(current_Target.GetComponent<NetworkObject>().OwnerClientId, num);
+			manager.instance.health_change_Player_ServerRpc(current_Target.GetComponent<NetworkObject>().OwnerClientId, num, 0);
 			dmg_stack_value += num;
 			timer_dmg_stack = time_dmg_stack_max;
 		}
@@ -218,7 +218,7 @@ public class player_action_manager : NetworkBehaviour
 			{
 				return;
 			}
-			manager.instance.health_change_basic_entity_ServerRpc(current_Target.GetComponent<NetworkObject>().NetworkObjectId, num);
+			manager.instance.health_change_basic_entity_ServerRpc(current_Target.GetComponent<NetworkObject>().NetworkObjectId, num, 0);
 			if (current_Target.GetComponent<entity_ai>().isDead.Value)
 			{
 				save_manager.instance.local_data.pet_kill_count[ability_manager_ref.currentPetEquiped]++;

@@ -165,7 +165,7 @@ public class player_health_manager : NetworkBehaviour
 			}
 			else if (component.damage > 0)
 			{
-				manager.instance.health_change_Player_ServerRpc(base.OwnerClientId, component.damage);
+				manager.instance.health_change_Player_ServerRpc(base.OwnerClientId, component.damage, 0);
 			}
 		}
 	}
@@ -184,7 +184,7 @@ public class player_health_manager : NetworkBehaviour
 			if (Buffs_N_DeBuffs[i] > 0)
 			{
 				Buffs_N_DeBuffs[i]--;
-				Buffs_N_DeBuffs_ref[i].ui_refresh(Buffs_N_DeBuffs[i], isActivate: false);
+				Buffs_N_DeBuffs_ref[i].ui_refresh(Buffs_N_DeBuffs[i], bar_update: false);
 				effects_call_and_logic();
 			}
 			yield return null;
@@ -199,7 +199,7 @@ public class player_health_manager : NetworkBehaviour
 	public void receive_effect(int effect_id, int dur)
 	{
 		Buffs_N_DeBuffs[effect_id] += dur;
-		Buffs_N_DeBuffs_ref[effect_id].ui_refresh(dur, isActivate: true);
+		Buffs_N_DeBuffs_ref[effect_id].ui_refresh(dur, bar_update: true);
 	}
 	public void regen_()
 	{
@@ -253,7 +253,7 @@ public class player_health_manager : NetworkBehaviour
 			{
 				damage += Random.Range(1, 5);
 			}
-			manager.instance.health_change_Player_ServerRpc(base.OwnerClientId, damage);
+			manager.instance.health_change_Player_ServerRpc(base.OwnerClientId, damage, 0);
 		}
 	}
 	public void fear_logic()
