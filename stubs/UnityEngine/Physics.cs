@@ -29,14 +29,22 @@ namespace UnityEngine
         public GameObject gameObject => collider.gameObject;
     }
 
+    public struct Bounds
+    {
+        public Vector3 min, max;
+        public Vector3 center => (min + max) / 2;
+        public Vector3 size => max - min;
+    }
+
     public class Collider : Component
     {
+        public Bounds bounds { get { var (min, max) = box(); return new Bounds { min = min, max = max }; } }
         public bool isTrigger;
         public bool enabled = true;
         internal virtual Vector3 local_center => Vector3.zero;
         internal virtual Vector3 local_size => Vector3.one;
 
-        internal (Vector3 min, Vector3 max) bounds()
+        internal (Vector3 min, Vector3 max) box()
         {
             Vector3 scale = transform.lossyScale;
             Vector3 center = transform.TransformPoint(local_center);
@@ -45,13 +53,13 @@ namespace UnityEngine
         }
         internal bool contains(Vector3 p)
         {
-            var (min, max) = bounds();
+            var (min, max) = box();
             return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
         }
         internal bool overlaps(Collider other)
         {
-            var (a_min, a_max) = bounds();
-            var (b_min, b_max) = other.bounds();
+            var (a_min, a_max) = box();
+            var (b_min, b_max) = other.box();
             return a_min.x <= b_max.x && a_max.x >= b_min.x && a_min.y <= b_max.y && a_max.y >= b_min.y && a_min.z <= b_max.z && a_max.z >= b_min.z;
         }
         internal bool active => enabled && !destroyed && gameObject.activeInHierarchy;
@@ -81,8 +89,8 @@ namespace UnityEngine
             isGrounded = false;
             foreach (Collider other in Physics.solid_colliders().Where(c => c.gameObject != gameObject && !(c is CharacterController) && overlaps(c)))
             {
-                var (min, max) = bounds();
-                var (o_min, o_max) = other.bounds();
+                var (min, max) = box();
+                var (o_min, o_max) = other.box();
                 float[] push = { o_max.y - min.y, max.y - o_min.y, o_max.x - min.x, max.x - o_min.x, o_max.z - min.z, max.z - o_min.z };
                 int side = System.Array.IndexOf(push, push.Min());
                 Vector3[] directions = { Vector3.up, Vector3.down, Vector3.right, Vector3.left, Vector3.forward, Vector3.back };
@@ -130,7 +138,7 @@ namespace UnityEngine
             float best = float.PositiveInfinity;
             foreach (Collider c in colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && !c.contains(origin)))
             {
-                var (min, max) = c.bounds();
+                var (min, max) = c.box();
                 min -= Vector3.one * radius;
                 max += Vector3.one * radius;
                 float enter = 0f, exit = float.PositiveInfinity;
@@ -157,7 +165,7 @@ namespace UnityEngine
             colliders().Any(c =>
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) return false;
-                var (min, max) = c.bounds();
+                var (min, max) = c.box();
                 Vector3 closest = new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
                 return Vector3.Distance(closest, position) <= radius;
             });

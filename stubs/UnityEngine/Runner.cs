@@ -134,7 +134,7 @@ namespace UnityEngine
 
         static bool runs(MonoBehaviour b) => !b.destroyed && b.awoken && b.enabled && b.gameObject.activeInHierarchy;
 
-        internal static void safe(System.Action action)
+        public static void safe(System.Action action)
         {
             try { action(); }
             catch (System.Exception e)

@@ -110,6 +110,7 @@ public class containers_manager : MonoBehaviour
         {
             if (init_doodles == true)
             {
+                init_doodles = false;
                 game_load_manager.instance.task_begin(doodle_data.Length, "Loading Doodles");
                 for (int i = 0; i < doodle_data.Length; i++)
                 {
@@ -131,7 +132,7 @@ public class containers_manager : MonoBehaviour
             else
             {
                 //AND REGULAR REFRESH AKA PICK UP ITEM or REMOVE ITEM
-                for (int i = 0; i < doodle_data.Length; i++)
+                for (int i = 0; i < doodles_.Count; i++)
                 {
                     doodles_[i].count = save_manager.instance.local_data.doodles[i];
                     doodles_[i].count = save_manager.instance.local_data.doodles[i];
