@@ -1,0 +1,29 @@
+// The tests' one helper: a fresh world at the menu, driven through the host's commands. The game is one world
+// per process (singletons, PlayerPrefs, the services), so the tests run one at a time.
+using System.Linq;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class game
+{
+    readonly host commands = new host();
+
+    public game(bool restart = false) { scenes.start(keep_prefs: restart); }
+
+    //runs the commands, one a line, and returns all they printed
+    public string run(params string[] lines) => string.Concat(lines.Select(commands.run));
+
+    //the value `show OBJ.FIELD` prints
+    public string show(string spec) => run("show " + spec).Split(" = ").Last().Trim().Trim('"');
+
+    //signs up and hosts, as the README's session does
+    public game hosted(string name = "pompom")
+    {
+        run("type auth_Manager.username_input " + name, "type auth_Manager.password_input Password1!", "click auth_Manager create_account", "wait 1",
+            "type network_manager_other.ip_input 127.0.0.1", "click network_manager_other host_start", "wait 1");
+        return this;
+    }
+
+    public static save_manager save => save_manager.instance;
+}
