@@ -160,7 +160,12 @@ public class host
         if (type == typeof(string)) return text;
         if (type.IsEnum) return System.Enum.Parse(type, text);
         if (type == typeof(LayerMask)) return (LayerMask)int.Parse(text);
-        if (type.IsGenericType) return System.Activator.CreateInstance(type, text.Split(',').Select(s => parse(s.Trim(), type.GetGenericArguments()[0])));
+        if (type.IsGenericType)
+        {
+            IList list = (IList)System.Activator.CreateInstance(type);
+            foreach (string item in text.Split(',')) list.Add(parse(item.Trim(), type.GetGenericArguments()[0]));
+            return list;
+        }
         return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 
@@ -246,6 +251,7 @@ public class host
             case AudioSource a: return $"{(a.clip == null ? "no clip" : a.clip.name)} {(a.isPlaying ? "playing" : "stopped")} volume {a.volume:0.##} pitch {a.pitch:0.##} one-shots [{string.Join(", ", a.one_shots.Select(o => o?.name))}]";
             case Animator a: return "{" + string.Join(", ", a.parameters.Select(p => p.Key + ": " + p.Value)) + "}";
             case Object o: return o.name;
+            case LayerMask m: return m.value.ToString();
             case string s: return s;
             case IEnumerable list: return "[" + string.Join(", ", list.Cast<object>().Select(format)) + "]";
         }

@@ -9,7 +9,7 @@ public class game
 {
     readonly host commands = new host();
 
-    public game(bool restart = false) { scenes.start(keep_prefs: restart); }
+    public game(bool restart = false) { scenes.start(restart); }
 
     //runs the commands, one a line, and returns all they printed
     public string run(params string[] lines) => string.Concat(lines.Select(commands.run));
@@ -20,7 +20,7 @@ public class game
     //signs up and hosts, as the README's session does
     public game hosted(string name = "pompom")
     {
-        run("type auth_Manager.username_input " + name, "type auth_Manager.password_input Password1!", "click auth_Manager create_account", "wait 1",
+        run("wait 0.1", "type auth_Manager.username_input " + name, "type auth_Manager.password_input Password1!", "click auth_Manager create_account", "wait 1",
             "type network_manager_other.ip_input 127.0.0.1", "click network_manager_other host_start", "wait 1");
         return this;
     }

@@ -53,6 +53,7 @@ public class network_manager_other : NetworkBehaviour
     public void server_start()
     {
         NetworkManager.StartServer();
+        NetworkManager.Singleton.SceneManager.LoadScene(scenes[gameMode], UnityEngine.SceneManagement.LoadSceneMode.Single);
 
         server_warning.SetActive(true);
 
