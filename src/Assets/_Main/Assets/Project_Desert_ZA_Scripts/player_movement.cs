@@ -96,12 +96,12 @@ public class player_movement : NetworkBehaviour
     void Start()
     {
         controller = GetComponent<CharacterController>();
-        manager.instance.player_camera_mov_ref = GetComponent<player_action_manager>().camera_rig_ref.GetComponent<player_camera_movement>();
-        manager.instance.player_mov_script_ref = this;
 
         //if is owner is true move, else go!
         if (IsOwner)
         {
+            manager.instance.player_camera_mov_ref = GetComponent<player_action_manager>().camera_rig_ref.GetComponent<player_camera_movement>();
+            manager.instance.player_mov_script_ref = this;
             //once connected move to random spawn position
 
             transform.position = manager.instance.spawn_points[UnityEngine.Random.Range(0, manager.instance.spawn_points.Count)].position;
