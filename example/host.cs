@@ -39,7 +39,10 @@ public class host
         string rest(int from) => string.Join(" ", words.Skip(from));
         switch (words[0])
         {
-            case "click": click(find(words[1]), words[2], words.Skip(3).ToArray()); break;
+            case "click":
+                if (words.Length == 2) component_of<Button>(find(words[1])).onClick.Invoke();
+                else click(find(words[1]), words[2], words.Skip(3).ToArray());
+                break;
             case "type": set(words[1], rest(2)); break;
             case "set": set(words[1], rest(2)); break;
             case "press":
@@ -101,17 +104,21 @@ public class host
         for (int i = 1; i < parts.Length; i++)
         {
             if (member != null) current = read(holder, member, index);
+            member = null;
             string name = parts[i].Split('[')[0];
+            Component typed = (current as GameObject)?.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == name);
+            if (typed != null) { current = typed; continue; }
             index = parts[i].Contains('[') ? int.Parse(parts[i].Split('[', ']')[1]) : -1;
             holder = current is GameObject go ? go.GetComponents<Component>().First(c => c.GetType().GetMember(name, members).Length > 0) : current;
             member = holder.GetType().GetField(name, members) ?? (MemberInfo)holder.GetType().GetProperty(name, members)
                 ?? throw new System.Exception("no field " + name);
         }
-        return (holder ?? current, member, index);
+        return member == null ? (current, null, -1) : (holder, member, index);
     }
 
     static object read(object holder, MemberInfo member, int index)
     {
+        if (member == null) return holder;
         object value = member is FieldInfo f ? f.GetValue(holder) : ((PropertyInfo)member).GetValue(holder);
         return index >= 0 ? ((IList)value)[index] : value;
     }
@@ -193,7 +200,7 @@ public class host
         Runner.step();
         Transform eye = player.GetComponent<player_action_manager>().ray_point;
         player_camera_movement camera = player.GetComponent<player_action_manager>().camera_rig_ref.GetComponent<player_camera_movement>();
-        Vector3 aim = center + new Vector3(0, (max.y - min.y) / 2 - 0.1f, 0) - eye.position;
+        Vector3 aim = center - eye.position;
         if (target.CompareTag("farm_area")) aim = new Vector3(Mathf.Clamp(eye.position.x, min.x + 0.3f, max.x - 0.3f), max.y, Mathf.Clamp(eye.position.z, min.z + 0.3f, max.z - 0.3f)) - eye.position;
         float yaw = Mathf.DeltaAngle(player.transform.eulerAngles.y, Mathf.Atan2(aim.x, aim.z) * Mathf.Rad2Deg);
         float pitch = -Mathf.Atan2(aim.y, new Vector2(aim.x, aim.z).magnitude) * Mathf.Rad2Deg - Mathf.DeltaAngle(0, camera.transform.localEulerAngles.x);

@@ -214,6 +214,10 @@ public class player_action_manager : NetworkBehaviour
 		}
 		else
 		{
+			if (current_Target.GetComponent<boss_behaviour>() != null)
+			{
+				manager.instance.health_change_boss_ServerRpc(current_Target.GetComponent<NetworkObject>().NetworkObjectId, num, 0);
+			}
 			if (!(current_Target.GetComponent<entity_ai>() != null))
 			{
 				return;
