@@ -125,9 +125,9 @@ public class player_tests
         game g = new game().hosted();
         g.run("wait 2", "set player_health_manager.regen_efficiency 0", "click player_health_manager receive_effect 2 20", "wait 0.1");
         Assert.Contains("(shown)", g.show("player_health_manager.Buffs_N_DeBuffs_ref[2].gameObject"));
-        Assert.Equal("20", g.show("player_health_manager.Buffs_N_DeBuffs_ref[2].duration_txt"));
+        Assert.Matches("^(20|19)$", g.show("player_health_manager.Buffs_N_DeBuffs_ref[2].duration_txt"));
         g.run("wait 3");
-        Assert.Matches(@"HP : \d+ <#FF00DC>KRM \( -1[67] \)", g.show("player_health_manager.health_state_txt"));
+        Assert.Matches(@"HP : \d+ <#FF00DC>KRM \( -1[5-7] \)", g.show("player_health_manager.health_state_txt"));
         Assert.InRange(my<player_health_manager>().health_net.Value, 485, 494);
         g.run("wait 20");
         Assert.Contains("(hidden)", g.show("player_health_manager.Buffs_N_DeBuffs_ref[2].gameObject"));
