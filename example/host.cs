@@ -142,6 +142,7 @@ public class host
     {
         var (holder, member, index) = path(spec);
         object current = read(holder, member, index);
+        if (current is GameObject go) current = go.GetComponent<Selectable>();
         switch (current)
         {
             case Slider s: s.value = number(text); break;
@@ -184,7 +185,7 @@ public class host
         InputAction.send("camera", Vector2.zero, false, true);
     }
 
-    //walks up to the thing (a metre from it) and turns the mouse until the eyes face it
+    //walks up to the thing (two metres from it) and turns the mouse until the eyes face it
     void go_to(Transform target)
     {
         GameObject player = NetworkManager.Singleton.LocalClient.PlayerObject.gameObject;
@@ -194,7 +195,7 @@ public class host
         Vector3 away = player.transform.position - center;
         away.y = 0;
         if (away.magnitude < 0.01f) away = Vector3.back;
-        float reach = Mathf.Max(max.x - min.x, max.z - min.z) / 2 + 1.2f;
+        float reach = Mathf.Max(max.x - min.x, max.z - min.z) / 2 + 2f;
         Vector3 stand = center + away.normalized * reach;
         player.transform.position = new Vector3(stand.x, Mathf.Max(min.y, 0) + 1.01f, stand.z);
         Runner.step();

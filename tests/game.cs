@@ -15,7 +15,7 @@ public class game
     public string run(params string[] lines) => string.Concat(lines.Select(commands.run));
 
     //the value `show OBJ.FIELD` prints
-    public string show(string spec) => run("show " + spec).Split(" = ").Last().Trim().Trim('"');
+    public string show(string spec) => run("show " + spec).Split('\n').First(l => l.StartsWith(spec + " = ")).Substring(spec.Length + 3).Trim().Trim('"');
 
     //signs up and hosts, as the README's session does
     public game hosted(string name = "pompom")

@@ -185,7 +185,7 @@ public class session_tests
         g.run("goto exchange_npc", "press interact", "wait 1");
         g = new game(restart: true);
         g.run("wait 0.1", "type auth_Manager.username_input alpha", "click auth_Manager sign_in", "wait 1");
-        Assert.Equal("1. beta: 30\n2. alpha: 10", g.show("leaderboards_manager.boards_txt[0]").Trim());
+        Assert.Equal("1. beta: 30\n2. alpha: 10\n", leaderboards_manager.instance.boards_txt[0].text);
     }
 }
 
