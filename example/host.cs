@@ -168,6 +168,7 @@ public class host
         if (type == typeof(string)) return text;
         if (type.IsEnum) return System.Enum.Parse(type, text);
         if (type == typeof(LayerMask)) return (LayerMask)int.Parse(text);
+        if (type == typeof(Vector3)) { float[] v = text.Split(',').Select(number).ToArray(); return new Vector3(v[0], v[1], v[2]); }
         if (type.IsGenericType)
         {
             IList list = (IList)System.Activator.CreateInstance(type);

@@ -14,8 +14,12 @@ public class game
     //runs the commands, one a line, and returns all they printed
     public string run(params string[] lines) => string.Concat(lines.Select(commands.run));
 
-    //the value `show OBJ.FIELD` prints
-    public string show(string spec) => run("show " + spec).Split('\n').First(l => l.StartsWith(spec + " = ")).Substring(spec.Length + 3).Trim().Trim('"');
+    //the value `show OBJ.FIELD` prints, or the first line of `show OBJ`
+    public string show(string spec)
+    {
+        string line = run("show " + spec).Split('\n')[0];
+        return spec.Contains('.') ? line.Substring(spec.Length + 3).Trim().Trim('"') : line;
+    }
 
     //signs up and hosts, as the README's session does
     public game hosted(string name = "pompom")
