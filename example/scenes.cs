@@ -228,6 +228,10 @@ public static class scenes
         vis.body = body.AddComponent<SkinnedMeshRenderer>();
         vis.animator = body.AddComponent<Animator>();
         vis.accesories = new[] { obj("hat", body.transform), obj("collar", body.transform) };
+        body.AddComponent<AudioSource>();
+        body.AddComponent<animation_sfx_player>().sfx_list = new[] { clip("step"), clip("jump") };
+        vis.animator.add_event("walk", 0.1f, "play_sfx", 0);
+        vis.animator.add_event("jump", 0f, "play_sfx", 1);
         vis.username_ = text("username", t);
 
         //the player's own UI

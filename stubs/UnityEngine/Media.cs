@@ -21,8 +21,8 @@ namespace UnityEngine
     {
         public Dictionary<string, object> parameters = new Dictionary<string, object>();
         //animation events, as the clips hold them: a message sent to this GameObject a set time after a bool or trigger is set
-        public List<(string parameter, float delay, string message)> events = new List<(string, float, string)>();
-        List<(float due, string message)> pending = new List<(float, string)>();
+        public List<(string parameter, float delay, string message, object argument)> events = new List<(string, float, string, object)>();
+        List<(float due, string message, object argument)> pending = new List<(float, string, object)>();
 
         public void SetBool(string name, bool value)
         {
@@ -40,12 +40,12 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void SetInteger(string name, int value) => parameters[name] = value;
 
-        public void add_event(string parameter, float delay, string message) => events.Add((parameter, delay, message));
+        public void add_event(string parameter, float delay, string message, object argument = null) => events.Add((parameter, delay, message, argument));
 
         void fire(string parameter)
         {
             foreach (var e in events.Where(e => e.parameter == parameter))
-                pending.Add((Time.time + e.delay, e.message));
+                pending.Add((Time.time + e.delay, e.message, e.argument));
         }
 
         void IFrameUpdated.frame_update()
@@ -53,7 +53,7 @@ namespace UnityEngine
             foreach (var e in pending.Where(p => p.due <= Time.time + 0.0001f).ToList())
             {
                 pending.Remove(e);
-                gameObject.SendMessage(e.message);
+                gameObject.SendMessage(e.message, e.argument);
             }
         }
     }

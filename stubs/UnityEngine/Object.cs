@@ -116,10 +116,11 @@ namespace UnityEngine
             Runner.live_objects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         public static GameObject Find(string name) => Runner.live_objects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
-        public void SendMessage(string methodName)
+        public void SendMessage(string methodName, object value = null)
         {
             foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
-                Runner.call(behaviour, methodName);
+                if (value == null) Runner.call(behaviour, methodName);
+                else Runner.call(behaviour, methodName, value);
         }
     }
 
