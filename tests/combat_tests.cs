@@ -134,7 +134,7 @@ public class combat_tests
     public void a_mob_chases_and_bites_the_nearest_player_then_dies_and_despawns()
     {
         game g = new game().hosted();
-        g.run("wait 5.5");
+        g.run("set enemy_spawner.maxSpawn 1", "wait 5.5");
         entity_ai hound = mob();
         Vector3 destination = hound.GetComponent<UnityEngine.AI.NavMeshAgent>().destination;
         g.run("wait 5");
@@ -143,11 +143,10 @@ public class combat_tests
         for (int i = 0; i < 25 && me.GetComponent<player_health_manager>().health_net.Value == 500; i++) g.run("wait 0.2");
         Assert.InRange(me.GetComponent<player_health_manager>().health_net.Value, 400, 495);
         Assert.InRange(me.GetComponent<player_health_manager>().Buffs_N_DeBuffs[2], 1, 6);
-        int spawned = Object.FindObjectOfType<enemy_spawner>().howManySpawned;
         g.run("set Bonehound(Clone).entity_ai.health_net 0", "wait 0.1");
         Assert.Contains("die: trigger", g.show("Bonehound(Clone).entity_ai.animator"));
         Assert.Equal("whimper", hound.audio_source.clip.name);
-        Assert.Equal(spawned - 1, Object.FindObjectOfType<enemy_spawner>().howManySpawned);
+        Assert.Equal(0, Object.FindObjectOfType<enemy_spawner>().howManySpawned);
         g.run("wait 5");
         Assert.True(hound == null);
     }
