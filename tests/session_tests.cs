@@ -12,7 +12,8 @@ public class session_tests
     {
         ProcessStartInfo start = new ProcessStartInfo("dotnet", $"\"{typeof(host).Assembly.Location}\" -runserver") { RedirectStandardInput = true, RedirectStandardOutput = true };
         using Process server = Process.Start(start);
-        server.StandardInput.Write("wait 8\nshow server_warning\nshow network_manager_other.gameplay_ui\nshow network_manager_other.ui_list\nshow NetworkManager.LocalClient.PlayerObject\nshow enemy_spawner.howManySpawned\nquit\n");
+        server.StandardInput.Write("wait 8\nshow server_warning\nshow network_manager_other.gameplay_ui\nshow network_manager_other.ui_list\nshow NetworkManager.LocalClient.PlayerObject\nshow enemy_spawner.howManySpawned\n" +
+            "set field_A.farming_area_script.capacity 50\nwait 2.1\nshow field_A.farming_area_script.capacity\nwait 52\nshow weather_cycle.dL_.Light\nquit\n");
         string output = server.StandardOutput.ReadToEnd();
         server.WaitForExit();
         Assert.Contains("server_warning: shown", output);
@@ -20,6 +21,8 @@ public class session_tests
         Assert.Contains("ui_list = [menu_panel (hidden), server_list (hidden)]", output);
         Assert.Contains("PlayerObject = null", output);
         Assert.Contains("howManySpawned = 1", output);
+        Assert.Contains("capacity = 60", output);
+        Assert.Contains("Light = intensity 0", output);
         Assert.DoesNotContain("Exception", output);
     }
 
