@@ -264,8 +264,7 @@ namespace Unity.Netcode.Transports.UTP
         public struct ConnectionAddressData
         {
             public string Address;
-            public ushort Port;
         }
-        public ConnectionAddressData ConnectionData = new ConnectionAddressData { Address = "127.0.0.1", Port = 7777 };
+        public ConnectionAddressData ConnectionData = new ConnectionAddressData { Address = "127.0.0.1" };
     }
 }

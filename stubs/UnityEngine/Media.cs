@@ -36,9 +36,6 @@ namespace UnityEngine
             parameters[name] = "trigger";
             fire(name);
         }
-        public void ResetTrigger(string name) => parameters.Remove(name);
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public void SetInteger(string name, int value) => parameters[name] = value;
 
         public void add_event(string parameter, float delay, string message, object argument = null) => events.Add((parameter, delay, message, argument));
 
@@ -63,7 +60,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool loop;
         public bool isPlaying { get; private set; }
         public List<AudioClip> one_shots = new List<AudioClip>();
 
@@ -75,7 +71,6 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public float intensity = 1f;
-        public Color color = Color.white;
     }
 
     public class Camera : Behaviour
@@ -100,9 +95,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public int plays;
-        public void Play() { isPlaying = true; plays++; }
-        public void Stop() => isPlaying = false;
+        public void Play() => isPlaying = true;
     }
 
     public class Canvas : Behaviour { }

@@ -114,7 +114,6 @@ namespace UnityEngine
         public bool CompareTag(string tag) => this.tag == tag;
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Runner.live_objects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        public static GameObject Find(string name) => Runner.live_objects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
         public void SendMessage(string methodName, object value = null)
         {
@@ -156,8 +155,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => Runner.stop_coroutines(this, null, routine);
         public void StopAllCoroutines() => Runner.stop_coroutines(this, null, null);
         public void Invoke(string methodName, float time) => Runner.invoke(this, methodName, time);
-        public void CancelInvoke() => Runner.cancel_invokes(this);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
@@ -204,19 +201,15 @@ namespace UnityEngine
         internal static Dictionary<string, object> values = new Dictionary<string, object>();
         public static bool HasKey(string key) => values.ContainsKey(key);
         public static void SetFloat(string key, float value) => values[key] = value;
-        public static void SetInt(string key, int value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value;
         public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static void Save() { }
     }
 
     public enum CursorLockMode { None, Locked, Confined }
     public static class Cursor
     {
         public static CursorLockMode lockState;
-        public static bool visible = true;
     }
 
     public static class RenderSettings

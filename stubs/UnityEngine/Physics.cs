@@ -245,7 +245,6 @@ namespace UnityEngine.AI
     public class NavMeshAgent : Behaviour, IFrameUpdated
     {
         public float speed = 3.5f;
-        public float stoppingDistance;
         public Vector3 destination;
         bool has_path;
         public Vector3 velocity { get; private set; }
@@ -262,7 +261,7 @@ namespace UnityEngine.AI
             velocity = Vector3.zero;
             if (!enabled || !has_path) return;
             Vector3 to_go = destination - transform.position;
-            if (to_go.magnitude <= Mathf.Max(stoppingDistance, 0.01f)) { has_path = false; return; }
+            if (to_go.magnitude <= 0.01f) { has_path = false; return; }
             Vector3 step = Vector3.ClampMagnitude(to_go, speed * Time.deltaTime);
             transform.position += step;
             velocity = step / Time.deltaTime;

@@ -266,7 +266,6 @@ namespace UnityEngine
         }
 
         internal static void invoke(MonoBehaviour owner, string method, float time) => invokes.Add((owner, method, Time.time + time));
-        internal static void cancel_invokes(MonoBehaviour owner) => invokes.RemoveAll(i => i.owner == owner);
 
         internal static void destroy_later(Object target, float delay) => destroys.Add((target, Time.time + delay));
 

@@ -1,13 +1,12 @@
 // Stand-in for UnityEngine.Transform and RectTransform: the hierarchy with local and world position,
 // rotation and scale. Own code.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum Space { World, Self }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Vector3 local_position;
         Quaternion local_rotation = Quaternion.identity;
@@ -49,8 +48,6 @@ namespace UnityEngine
         public Transform root => parent_ == null ? this : parent_.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public Transform Find(string name) => children.Find(c => c.name == name);
-        public IEnumerator GetEnumerator() => children.GetEnumerator();
 
         public void SetParent(Transform parent) => SetParent(parent, true);
         public void SetParent(Transform parent, bool worldPositionStays)
@@ -74,7 +71,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) local_rotation = local_rotation * Quaternion.Euler(eulers);
             else rotation = Quaternion.Euler(eulers) * rotation;
         }
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
     }
 
     public class RectTransform : Transform

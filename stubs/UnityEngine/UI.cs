@@ -31,7 +31,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in listeners.ToArray()) call(arg0);
@@ -70,7 +69,6 @@ namespace UnityEngine.UI
 {
     public class Selectable : Behaviour
     {
-        public bool interactable = true;
         public void Select() => EventSystems.EventSystem.current?.SetSelectedGameObject(gameObject);
     }
 
@@ -111,18 +109,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        bool is_on;
-        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
-        public bool isOn
-        {
-            get => is_on;
-            set
-            {
-                if (is_on == value) return;
-                is_on = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public bool isOn;
     }
 }
 
@@ -133,8 +120,6 @@ namespace TMPro
         public string text = "";
     }
 
-    public class TextMeshProUGUI : TMP_Text { }
-
     public class TMP_InputField : UnityEngine.UI.Selectable
     {
         public string text = "";
@@ -143,6 +128,5 @@ namespace TMPro
     public class TMP_Dropdown : UnityEngine.UI.Selectable
     {
         public int value;
-        public UnityEvent<int> onValueChanged = new UnityEvent<int>();
     }
 }
