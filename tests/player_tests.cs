@@ -53,6 +53,20 @@ public class player_tests
     }
 
     [Fact]
+    public void air_strafing_speeds_up_past_walking_until_max_speed_limit()
+    {
+        game g = new game().hosted();
+        g.run("move 1 1", "hold jump", "wait 3");
+        Vector3 from = me.transform.position;
+        g.run("wait 1");
+        Assert.InRange(new Vector2(me.transform.position.x - from.x, me.transform.position.z - from.z).magnitude, 12f, 17.5f);
+        g.run("set player_movement.max_speed_limit 30", "wait 1");
+        from = me.transform.position;
+        g.run("wait 1");
+        Assert.True(new Vector2(me.transform.position.x - from.x, me.transform.position.z - from.z).magnitude > 18f);
+    }
+
+    [Fact]
     public void speed_effects_show_above_walking_speed_plus_four()
     {
         game g = new game().hosted();
