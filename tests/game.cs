@@ -21,11 +21,17 @@ public class game
         return spec.Contains('.') ? line.Substring(spec.Length + 3).Trim().Trim('"') : line;
     }
 
+    //signs up on the menu: the session begins and the save loads
+    public game signed_up(string name = "pompom")
+    {
+        run("wait 0.1", "type auth_Manager.username_input " + name, "type auth_Manager.password_input Password1!", "click auth_Manager create_account", "wait 1");
+        return this;
+    }
+
     //signs up and hosts, as the README's session does
     public game hosted(string name = "pompom")
     {
-        run("wait 0.1", "type auth_Manager.username_input " + name, "type auth_Manager.password_input Password1!", "click auth_Manager create_account", "wait 1",
-            "type network_manager_other.ip_input 127.0.0.1", "click network_manager_other host_start", "wait 1");
+        signed_up(name).run("type network_manager_other.ip_input 127.0.0.1", "click network_manager_other host_start", "wait 1");
         return this;
     }
 

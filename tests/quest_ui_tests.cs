@@ -187,8 +187,8 @@ public class quest_ui_tests
     [Fact]
     public void a_client_sends_its_chat_through_the_server()
     {
-        game g = new game();
-        g.run("wait 0.1", "type auth_Manager.username_input rex", "type auth_Manager.password_input Password1!", "click auth_Manager create_account", "wait 1", "click server_entry call_join_server", "wait 1");
+        game g = new game().signed_up("rex");
+        g.run("click server_entry call_join_server", "wait 1");
         Assert.Contains("Client-Chat-Call", g.run("click communication_manager Send woof"));
         Assert.Equal("\n<noparse>[rex]: woof</noparse>", me.GetComponent<communication_manager>().chat_txt.text);
     }

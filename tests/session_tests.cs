@@ -65,8 +65,7 @@ public class session_tests
     [Fact]
     public void a_banned_player_gets_the_ban_message_and_goes_back_to_the_menu()
     {
-        game g = new game();
-        g.run("type auth_Manager.username_input pompom", "type auth_Manager.password_input Password1!", "click auth_Manager create_account", "wait 1");
+        game g = new game().signed_up();
         g.run("set manager.banned_players someone," + manager.instance.player_ID, "click network_manager_other host_start", "wait 1");
         Assert.Contains("(shown)", g.show("manager.ban_msg"));
         Assert.Equal("menu", SceneManager.GetActiveScene().name);
@@ -88,8 +87,7 @@ public class session_tests
     [Fact]
     public void creating_an_account_begins_the_session_and_writes_the_first_save()
     {
-        game g = new game();
-        g.run("type auth_Manager.username_input pompom", "type auth_Manager.password_input Password1!", "click auth_Manager create_account", "wait 1");
+        game g = new game().signed_up();
         Assert.Equal("pompom", AuthenticationService.Instance.PlayerName);
         Assert.Equal("pompom", PlayerPrefs.GetString("usr_name"));
         Assert.Equal("Password1!", PlayerPrefs.GetString("usr_pas"));
@@ -133,8 +131,8 @@ public class session_tests
     [Fact]
     public void a_player_already_signed_in_gets_no_sign_in_panel_when_the_menu_loads_again()
     {
-        game g = new game();
-        g.run("type auth_Manager.username_input pompom", "type auth_Manager.password_input Password1!", "click auth_Manager create_account", "wait 1", "load menu", "wait 0.5");
+        game g = new game().signed_up();
+        g.run("load menu", "wait 0.5");
         Assert.Contains("(hidden)", g.show("auth_Manager#2.sign_in_panel"));
     }
 

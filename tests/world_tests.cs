@@ -9,9 +9,8 @@ public class world_tests
 
     static game hosted_with_cycle(int seconds)
     {
-        game g = new game();
-        g.run("wait 0.1", "type auth_Manager.username_input pompom", "type auth_Manager.password_input Password1!", "click auth_Manager create_account", "wait 1",
-            "click network_manager_other host_start", "set weather_cycle.time_for_cycle " + seconds);
+        game g = new game().signed_up();
+        g.run("click network_manager_other host_start", "set weather_cycle.time_for_cycle " + seconds);
         return g;
     }
 

@@ -149,14 +149,22 @@ namespace UnityEngine
         //calls a script's message method (Awake, Start, Update, OnTriggerEnter, an Invoke or an animation event) if it has one
         internal static void call(MonoBehaviour target, string method, params object[] args)
         {
-            for (System.Type t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            var key = (target.GetType(), method, args.Length);
+            if (!messages.TryGetValue(key, out MethodInfo info))
+                messages[key] = info = find_message(target.GetType(), method, args.Length);
+            if (info != null) safe(() => info.Invoke(target, args));
+        }
+        static readonly Dictionary<(System.Type, string, int), MethodInfo> messages = new Dictionary<(System.Type, string, int), MethodInfo>();
+
+        static MethodInfo find_message(System.Type type, string method, int count)
+        {
+            for (System.Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 MethodInfo info = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == args.Length);
-                if (info == null) continue;
-                safe(() => info.Invoke(target, args));
-                return;
+                    .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == count);
+                if (info != null) return info;
             }
+            return null;
         }
 
         internal static void register(GameObject go) => objects.Add(go);

@@ -60,13 +60,6 @@ namespace UnityEngine
 
         public static T instantiate<T>(T original, Vector3? position, Quaternion? rotation) where T : Object
         {
-            if (original is ScriptableObject)
-            {
-                Object asset = (Object)System.Activator.CreateInstance(original.GetType(), true);
-                copy_fields(original, asset, new Dictionary<object, object>());
-                asset.name = original.name + "(Clone)";
-                return (T)asset;
-            }
             GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             Runner.begin_build();
