@@ -116,6 +116,8 @@ public class combat_tests
         Assert.Contains("\"player_xp\":11", output);
         g.run("press fire1", "wait 1");
         Assert.Equal(11, game.save.local_data.player_xp);
+        Assert.Equal(1, game.save.local_data.pet_kill_count[0]);
+        Assert.Equal(1, quest_manager.instance.quest_.quest_Type.currentAmount);
     }
 
     [Fact]
@@ -177,6 +179,8 @@ public class combat_tests
         Assert.Contains("(shown)", g.show("boss_behaviour.phase2fx"));
         g.run("press fire1", "wait 1");
         Assert.InRange(((GameObject)host.find("boss")).GetComponent<boss_behaviour>().health_net.Value, 17, 18);
+        Assert.Equal((20 - ((GameObject)host.find("boss")).GetComponent<boss_behaviour>().health_net.Value).ToString(), g.show("player_action_manager.dmg_stack_txt"));
+        Assert.InRange(music_manager.instance.GetComponent<AudioSource>().pitch, 1.1f, 1.2f);
         g.run("set boss_behaviour.health_net 0", "wait 0.1");
         Assert.Equal("False", g.show("boss_behaviour.isActive"));
         Assert.Equal("Circus Master", g.show("boss_behaviour.boss_bar_title"));

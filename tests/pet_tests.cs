@@ -15,9 +15,9 @@ public class pet_tests
         g.run("set save_manager.local_data.pet_xp[0] 2500", "set save_manager.local_data.pet_kill_count[0] 450", "set save_manager.local_data.pet_total_yield_count[1] 199", "click save_manager save_", "wait 1");
         Assert.Equal("LVL:3", g.show("pet_settings.lvl_txt_local[0]"));
         Assert.Equal("LVL:1", g.show("pet_settings.lvl_txt_local[1]"));
-        Assert.Equal("DMG:5", g.show("pet_settings.dmg_txt_local[0]"));
-        Assert.Equal("YLD:5", g.show("pet_settings.yield_txt_local[0]"));
-        Assert.Equal("DFN:104", g.show("pet_settings.oh_txt_local[0]"));
+        Assert.Equal("DMG:9", g.show("pet_settings.dmg_txt_local[0]"));
+        Assert.Equal("YLD:9", g.show("pet_settings.yield_txt_local[0]"));
+        Assert.Equal("DFN:108", g.show("pet_settings.oh_txt_local[0]"));
         Assert.Equal("Common Pom", g.show("pet_settings.name_txt_local[0]"));
         Assert.Equal("Common Pom", g.show("pet_settings.pet_icon_local[0].sprite"));
         Assert.Equal(new[] { true, true, false, false, false }, pet_settings.instance.stars_manager_local[0].stars.Select(s => s.activeSelf).ToArray());

@@ -146,6 +146,9 @@ public class session_tests
         Assert.Contains("User successfully signed in with Discord!", output);
         Assert.Contains("(hidden)", g.show("auth_Manager.sign_in_panel"));
         Assert.Equal(AuthenticationService.Instance.PlayerId, manager.instance.player_ID);
+        g.run("click network_manager_other host_start", "wait 1");
+        Assert.NotNull(NetworkManager.Singleton.LocalClient.PlayerObject);
+        Assert.Equal(0, Runner.exceptions);
     }
 
     [Fact]

@@ -89,7 +89,7 @@ public class world_tests
     }
 
     [Fact]
-    public void the_circus_dog_spins_the_watcher_faces_the_local_player_and_discord_keeps_running()
+    public void the_circus_dog_spins_the_watcher_faces_the_local_player_and_discord_shows_the_presence()
     {
         game g = new game().hosted();
         float yaw = ((GameObject)host.find("circus_dog")).transform.eulerAngles.y;
@@ -98,7 +98,7 @@ public class world_tests
         Transform watcher = ((GameObject)host.find("watcher_npc")).transform;
         Vector3 to_me = me.transform.position - watcher.position;
         Assert.Equal(Quaternion.LookRotation(to_me, Vector3.up) * Quaternion.Euler(0, 90, 0), watcher.rotation);
-        Assert.NotNull(Object.FindObjectOfType<discord_controller>().discord);
+        Assert.Equal("Exploring The Wilderness", Object.FindObjectOfType<discord_controller>().discord.GetActivityManager().current.Details);
         Assert.Equal(0, Runner.exceptions);
     }
 }

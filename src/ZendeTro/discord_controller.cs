@@ -76,6 +76,7 @@ public class discord_controller : MonoBehaviour
                     Start = time
                 },
             };
+            activityManager.UpdateActivity(activity, (res) => { });
         }
         catch
         {

@@ -217,6 +217,8 @@ public class player_action_manager : NetworkBehaviour
 			if (current_Target.GetComponent<boss_behaviour>() != null)
 			{
 				manager.instance.health_change_boss_ServerRpc(current_Target.GetComponent<NetworkObject>().NetworkObjectId, num, 0);
+				dmg_stack_value += num;
+				timer_dmg_stack = time_dmg_stack_max;
 			}
 			if (!(current_Target.GetComponent<entity_ai>() != null))
 			{
@@ -225,22 +227,22 @@ public class player_action_manager : NetworkBehaviour
 			manager.instance.health_change_basic_entity_ServerRpc(current_Target.GetComponent<NetworkObject>().NetworkObjectId, num, 0);
 			if (current_Target.GetComponent<entity_ai>().isDead.Value)
 			{
-				save_manager.instance.local_data.pet_kill_count[ability_manager_ref.currentPetEquiped]++;
 				List<lootTable> list = new List<lootTable>();
 				list = current_Target.GetComponent<entity_ai>().mob_loot_table;
-				if (quest_manager.instance.quest_.isActive)
-				{
-					if (quest_manager.instance.quest_.quest_Type.quest_type == quest_Type.mobs_kill)
-					{
-						quest_manager.instance.quest_.quest_Type.currentAmount++;
-					}
-					if (quest_manager.instance.quest_.quest_Type.quest_type == quest_Type.specific_mob_kill && current_Target.GetComponent<entity_ai>().mob_id == quest_manager.instance.quest_.quest_Type.mob_ID)
-					{
-						quest_manager.instance.quest_.quest_Type.currentAmount++;
-					}
-				}
 				if (!current_Target.GetComponent<entity_ai>().isLooted)
 				{
+					save_manager.instance.local_data.pet_kill_count[ability_manager_ref.currentPetEquiped]++;
+					if (quest_manager.instance.quest_.isActive)
+					{
+						if (quest_manager.instance.quest_.quest_Type.quest_type == quest_Type.mobs_kill)
+						{
+							quest_manager.instance.quest_.quest_Type.currentAmount++;
+						}
+						if (quest_manager.instance.quest_.quest_Type.quest_type == quest_Type.specific_mob_kill && current_Target.GetComponent<entity_ai>().mob_id == quest_manager.instance.quest_.quest_Type.mob_ID)
+						{
+							quest_manager.instance.quest_.quest_Type.currentAmount++;
+						}
+					}
 					int num5 = current_Target.GetComponent<entity_ai>().mob_lvl;
 					num5 += num5 * 10;
 					item_msg_manager.instance.create_msg_obj("+", "XP", num5);

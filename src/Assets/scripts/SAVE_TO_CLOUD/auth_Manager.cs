@@ -141,7 +141,7 @@ public class auth_Manager : MonoBehaviour
     }
     void begin_() {
         save_credentials();
-        manager.instance.playerUsername = AuthenticationService.Instance.PlayerInfo.Username;
+        manager.instance.playerUsername = AuthenticationService.Instance.PlayerInfo.Username ?? "";
         manager.instance.player_ID = AuthenticationService.Instance.PlayerId;
         leaderboards_manager.instance.onLeaderBoardCheck();
         save_manager.instance.Start_Sequences();

@@ -83,6 +83,7 @@ public class pet_settings : MonoBehaviour
         
             //once all data is set, do stuff
             call_level_calculation(i);
+            call_star_calculation(i);
             pet_icon_local[i].sprite = all_pets_data_ref[save_manager.instance.local_data.pet_id[i]].pet_icon;
             name_txt_local[i].text = pet_name_local[i].ToString();
             dmg_txt_local[i].text = string.Format("DMG:{0}",pet_dmg_local[i]);
