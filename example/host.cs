@@ -40,6 +40,7 @@ public class host
         switch (words[0])
         {
             case "click":
+                if (!component_of<Component>(find(words[1])).gameObject.activeInHierarchy) throw new System.Exception(words[1] + " is hidden");
                 if (words.Length == 2) component_of<Button>(find(words[1])).onClick.Invoke();
                 else click(find(words[1]), words[2], words.Skip(3).ToArray());
                 break;
@@ -65,6 +66,7 @@ public class host
                 NetworkObject other = NetworkManager.Singleton.connect_client();
                 other.GetComponent<player_visual_manager>().username_player_net.Value = rest(1);
                 other.transform.position = manager.instance.spawn_points[0].position + new Vector3(3, 0, 3);
+                other.GetComponent<player_health_manager>().call_check_stats(should_Max_Regen: true);
                 output.WriteLine($"{rest(1)} joined as client {other.OwnerClientId}");
                 break;
             case "load":
@@ -240,7 +242,7 @@ public class host
         var shown = Runner.live_objects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>());
         string text = string.Join("\n", shown.OfType<TMP_Text>().Where(t => t.text != "").Select(t => $"{t.name}: {t.text}"));
         text += "\n" + string.Join("\n", shown.OfType<Slider>().Select(s => $"{s.name}: {format(s)}"));
-        return text + "\ncursor: " + Cursor.lockState;
+        return text + "\nfog: " + RenderSettings.fogColor + "\ncursor: " + Cursor.lockState;
     }
 
     public static string format(object value)

@@ -15,7 +15,7 @@ public static class scenes
     static container_data[] containers;
     static doodle_data[] doodles;
     static all_pets_data[] pets;
-    static ability_set pet_abilities;
+    static ability_set pet_abilities, royal_abilities;
     static GameObject player_prefab, doodle_prefab, msg_prefab, popup_prefab, slam_prefab, star_prefab, attack_prefab;
     static GameObject[] mob_prefabs;
 
@@ -94,24 +94,11 @@ public static class scenes
             return p;
         });
 
-        //ability sets: one ability of each kind (melee, area attack, projectile throw, raycast throw)
-        ability melee = asset<ability>("Pom Slash");
-        melee.name_ = "Pom Slash"; melee.type = 0; melee.sp_cost = 20; melee.activeTime = 1; melee.cooldownTime_ = 2;
-        area_attack_ability area = asset<area_attack_ability>("Bone Slam");
-        area.name_ = "Bone Slam"; area.type = 1; area.sp_cost = 30; area.activeTime = 1; area.cooldownTime_ = 3; area.ab_obj_id = 0; area.area_dur = 6;
-        projectile_throw_ability throw_ = asset<projectile_throw_ability>("Bone Throw");
-        throw_.name_ = "Bone Throw"; throw_.type = 1; throw_.sp_cost = 10; throw_.activeTime = 0.5f; throw_.cooldownTime_ = 1; throw_.throw_force = 25; throw_.throw_up_force = 1;
-        raycast_throw_ability ray = asset<raycast_throw_ability>("Bark Beam");
-        ray.name_ = "Bark Beam"; ray.type = 1; ray.sp_cost = 10; ray.activeTime = 0.5f; ray.cooldownTime_ = 1;
-        pet_abilities = asset<ability_set>("pom_abilities");
-        pet_abilities.abs = new ability[] { melee, area, throw_, ray };
-        pet_abilities.abs_anim = new[] { "ab_melee", "", "", "" };
-        pet_abilities.mastery_requiremnt = new int[4];
-
         GameObject projectile = Runner.make_prefab(at("bone_projectile", null, Vector3.zero, Vector3.one * 0.3f));
         projectile.AddComponent<Rigidbody>();
         projectile.AddComponent<projectile_logic>();
-        throw_.projectile = projectile;
+        pet_abilities = abilities("pom_abilities", new[] { "Pom Slash", "Bone Slam", "Bone Throw", "Bark Beam" }, projectile);
+        royal_abilities = abilities("royal_abilities", new[] { "Royal Pounce", "Crown Slam", "Jewel Throw", "Royal Howl" }, projectile);
 
         doodle_prefab = Runner.make_prefab(new GameObject("doodle_obj", typeof(RectTransform)));
         doodle d_ = doodle_prefab.AddComponent<doodle>();
@@ -151,6 +138,24 @@ public static class scenes
         mob_prefabs = new[] { ("Bonehound", 1, 4), ("Bonehound King", 3, 12), ("Mole", 1, 6), ("Mole King", 3, 14), ("Angel", 5, 20) }
             .Select((m_, i) => mob(i, m_.Item1, m_.Item2, m_.Item3)).ToArray();
         player_prefab = build_player();
+    }
+
+    //an ability set: one ability of each kind (melee, played as type 0 through its animation event; area attack, projectile throw, raycast throw)
+    static ability_set abilities(string name, string[] names, GameObject projectile)
+    {
+        projectile_throw_ability melee = asset<projectile_throw_ability>(names[0]);
+        melee.name_ = names[0]; melee.type = 0; melee.sp_cost = 20; melee.activeTime = 1; melee.cooldownTime_ = 2; melee.throw_force = 15; melee.projectile = projectile;
+        area_attack_ability area = asset<area_attack_ability>(names[1]);
+        area.name_ = names[1]; area.type = 1; area.sp_cost = 30; area.activeTime = 1; area.cooldownTime_ = 3; area.ab_obj_id = 0; area.area_dur = 6;
+        projectile_throw_ability throw_ = asset<projectile_throw_ability>(names[2]);
+        throw_.name_ = names[2]; throw_.type = 1; throw_.sp_cost = 10; throw_.activeTime = 0.5f; throw_.cooldownTime_ = 1; throw_.throw_force = 25; throw_.throw_up_force = 1; throw_.projectile = projectile;
+        raycast_throw_ability ray = asset<raycast_throw_ability>(names[3]);
+        ray.name_ = names[3]; ray.type = 1; ray.sp_cost = 10; ray.activeTime = 0.5f; ray.cooldownTime_ = 1;
+        ability_set set = asset<ability_set>(name);
+        set.abs = new ability[] { melee, area, throw_, ray };
+        set.abs_anim = new[] { "ab_melee", "", "", "" };
+        set.mastery_requiremnt = new int[4];
+        return set;
     }
 
     static GameObject mob(int id, string name, int lvl, int health)
@@ -276,7 +281,7 @@ public static class scenes
         ab.ab_ui_txt = many(4, i => text("ability_txt_" + i, ab.ab_ui_slider[i].transform));
         ab.displayPets = many(pets.Length, i => obj("display_pet_" + i, hands.transform, false));
         ab.animator = hands_anim;
-        ab.ability_sets_ = many(pets.Length, i => pet_abilities);
+        ab.ability_sets_ = many(pets.Length, i => i < 3 ? pet_abilities : royal_abilities);
         ab.ability_spawn_point = ab_point;
         ab.camera_ = cam.transform;
 
@@ -308,6 +313,7 @@ public static class scenes
         Transform c = canvas.transform;
         GameObject menu_panel = obj("menu_panel", c);
         GameObject server_list = obj("server_list", c);
+        GameObject sign_in = obj("sign_in_panel", c);
         server_instance_info server = add<server_instance_info>("server_entry", server_list.transform);
         server.server_name_txt = text("server_name", server.transform);
         server.server_desc_txt = text("server_desc", server.transform);
@@ -321,7 +327,7 @@ public static class scenes
         other.gameObject.AddComponent<NetworkObject>();
         other.scenes = new[] { "world" };
         other.ip_input = add<TMP_InputField>("ip_input", menu_panel.transform);
-        other.ui_list = new[] { menu_panel, server_list };
+        other.ui_list = new[] { menu_panel, server_list, sign_in };
         other.gameplay_ui = gameplay;
         other.server_warning = obj("server_warning", c, false);
 
@@ -337,7 +343,6 @@ public static class scenes
         save_manager save = add<save_manager>("save_manager", r);
         save.save_txt = obj("save_indicator", g, false);
 
-        GameObject sign_in = obj("sign_in_panel", c);
         auth_Manager auth = add<auth_Manager>("auth_Manager", r);
         auth.sign_in_panel = sign_in;
         auth.error_msg_txt = text("error_msg_txt", sign_in.transform);
@@ -450,7 +455,7 @@ public static class scenes
         pm.bones_txt = text("bones", pm.ui_menu.transform);
         pm.tabs = new[] { obj("tab_stats", pm.ui_menu.transform), obj("tab_pets", pm.ui_menu.transform, false), obj("tab_settings", pm.ui_menu.transform, false) };
 
-        settings_manager settings = add<settings_manager>("settings_manager", r);
+        settings_manager settings = add<settings_manager>("settings_manager", g);
         Transform st = pm.tabs[2].transform;
         settings.fov_slider = slider("fov_slider", st, 120);
         settings.fov_slider.minValue = 60;
@@ -482,6 +487,9 @@ public static class scenes
         editor.hair_style_opt = add<TMP_Dropdown>("hair_style_opt", c);
         editor.hair_color_opt = add<TMP_Dropdown>("hair_color_opt", c);
         editor.skin_tone_opt = add<TMP_Dropdown>("skin_tone_opt", c);
+        editor.hair_style_opt.onValueChanged.AddListener(editor.OnHairStyleValueChanged);
+        editor.hair_color_opt.onValueChanged.AddListener(editor.OnHairColorValueChanged);
+        editor.skin_tone_opt.onValueChanged.AddListener(editor.OnSkinToneValueChanged);
     }
 
     // ---------------- scene 1: the world (network_manager_other.scenes[0])
@@ -517,6 +525,9 @@ public static class scenes
         {
             quest_(npc, "Bone Collector", "Dig 20 bones from the fields.", new[] { "Hello, pup!", "Dig me some bones." }, new[] { "wave", "" }, quest_Type.bone_gather, 20, 500, 100),
             quest_(npc, "Lost Souls", "Find a hamster soul.", new[] { "Something squeaks in the fields..." }, new[] { "" }, quest_Type.hamptersoul_find, 1, 200, 50),
+            quest_(npc, "Field B Harvest", "Dig 30 bones from field B.", new[] { "Field B is full of bones." }, new[] { "" }, quest_Type.specific_bone_gather, 30, 300, 60),
+            quest_(npc, "Pest Control", "Defeat 3 mobs.", new[] { "Mobs are digging up my fields!" }, new[] { "wave" }, quest_Type.mobs_kill, 3, 400, 80),
+            quest_(npc, "The King", "Defeat the Bonehound King.", new[] { "Their king leads them." }, new[] { "" }, quest_Type.specific_mob_kill, 1, 800, 150),
         };
 
         at("exchange_npc", null, new Vector3(14, 1, 8), new Vector3(1, 2, 1)).AddComponent<currency_exchange_npc>();
@@ -593,6 +604,8 @@ public static class scenes
         q.xpReward = xp; q.treatsReward = treats; q.rewardID = 0; q.rewardsIDs = new[] { 1 }; q.rewardsAmount = new[] { 1 };
         q.quest_Type.quest_type = type;
         q.quest_Type.requiredAmount = required;
+        q.quest_Type.field_ID = 1;
+        q.quest_Type.mob_ID = 1;
         return giver;
     }
 }

@@ -44,16 +44,18 @@ public class combat_tests
     }
 
     [Fact]
-    public void digging_advances_bone_gather_quests_and_specific_ones_only_on_their_field()
+    public void a_field_quest_counts_only_the_bones_dug_on_its_field_and_pays_when_reached()
     {
-        game g = new game().hosted();
-        g.run("goto quest_npc", "press interact", "click continue_btn", "click continue_btn");
+        game g = new game().hosted().mobs_held_off();
+        g.run("set save_manager.local_data.quest_line_all_npc[0] 2", "goto quest_npc", "press interact", "click continue_btn");
+        Assert.Equal("Field B Harvest", g.show("quest_manager.title"));
         g.run("goto field_A", "press fire1", "wait 1");
-        Assert.Equal(7, quest_manager.instance.quest_.quest_Type.currentAmount);
-        g.run("set quest_manager.quest_.quest_Type.quest_type specific_bone_gather", "set quest_manager.quest_.quest_Type.field_ID 1", "press fire1", "wait 1");
-        Assert.Equal(7, quest_manager.instance.quest_.quest_Type.currentAmount);
-        g.run("goto field_B", "press fire1");
-        Assert.Equal(19, quest_manager.instance.quest_.quest_Type.currentAmount);
+        Assert.Equal(0, quest_manager.instance.quest_.quest_Type.currentAmount);
+        g.run("goto field_B", "press fire1", "wait 1", "press fire1", "wait 1");
+        Assert.Equal("24 / 30", g.show("quest_manager.progress_text"));
+        g.run("press fire1", "wait 1");
+        Assert.Equal(300, game.save.local_data.player_xp);
+        Assert.Equal(3, game.save.local_data.quest_line_all_npc[0]);
     }
 
     [Fact]
@@ -101,7 +103,8 @@ public class combat_tests
     public void hitting_a_dead_mob_loots_it_once()
     {
         game g = new game().hosted();
-        g.run("goto quest_npc", "press interact", "click continue_btn", "click continue_btn", "set quest_manager.quest_.quest_Type.quest_type mobs_kill");
+        g.run("set save_manager.local_data.quest_line_all_npc[0] 3", "goto quest_npc", "press interact", "click continue_btn");
+        Assert.Equal("Pest Control", g.show("quest_manager.title"));
         g.run("wait 5.5", "set Bonehound(Clone).entity_ai.health_net 1", "goto Bonehound(Clone)", "press fire1", "wait 1");
         Assert.True(mob().isDead.Value);
         Assert.Equal(0, game.save.local_data.player_xp);
@@ -121,15 +124,30 @@ public class combat_tests
     }
 
     [Fact]
+    public void the_king_quest_counts_only_the_bonehound_king_and_pays_when_it_falls()
+    {
+        game g = new game().hosted().mobs_held_off();
+        g.run("set save_manager.local_data.quest_line_all_npc[0] 4", "goto quest_npc", "press interact", "click continue_btn",
+            "click manager spawn_enemy_playerSide_ServerRpc 0 -15,1,-40", "click manager spawn_enemy_playerSide_ServerRpc 1 15,1,-40");
+        string kill(string mob) => g.run($"set {mob}.health_net 1", $"goto {mob}", "press fire1", "wait 1", "press fire1", "wait 1");
+        kill("entity_ai#1");
+        Assert.Equal(11, game.save.local_data.player_xp);
+        Assert.Equal("0 / 1", g.show("quest_manager.progress_text"));
+        kill("entity_ai#2");
+        Assert.Equal(11 + 33 + 800, game.save.local_data.player_xp);
+        Assert.Equal(5, game.save.local_data.quest_line_all_npc[0]);
+    }
+
+    [Fact]
     public void hitting_another_player_damages_them_unless_they_are_swinging_too()
     {
         game g = new game().hosted();
         g.run("join rex", "wait 1", "goto player_visual_manager#2", "press fire1", "wait 1");
         player_health_manager rex = ((player_visual_manager)host.find("player_visual_manager#2")).GetComponent<player_health_manager>();
-        Assert.InRange(rex.health_net.Value, -3, -2);
+        Assert.InRange(rex.health_net.Value, 497, 498);
         g.run("set player_visual_manager#2.gameObject.player_action_manager.iS_Attacking true", "press fire1", "wait 0.3");
         Assert.Contains("collide: True", g.show("player_action_manager.animator"));
-        Assert.InRange(rex.health_net.Value, -3, -2);
+        Assert.InRange(rex.health_net.Value, 497, 498);
     }
 
     [Fact]

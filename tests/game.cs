@@ -35,5 +35,12 @@ public class game
         return this;
     }
 
+    //moves the mob spawner far off, so that no mob wanders in on a test that has no part for one
+    public game mobs_held_off()
+    {
+        run("set mob_spawner.transform.position 0,1,1000");
+        return this;
+    }
+
     public static save_manager save => save_manager.instance;
 }

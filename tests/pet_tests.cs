@@ -33,9 +33,10 @@ public class pet_tests
         Assert.Equal(4, abilities.currentPetEquiped);
         Assert.True(abilities.iS_A_PetEquiped);
         Assert.Contains("(shown)", g.show("player_ability_manager.displayPets[3]"));
-        Assert.Equal(new[] { "Pom Slash", "Bone Slam", "Bone Throw", "Bark Beam" }, abilities.ab_ui_txt.Select(t => t.text).ToArray());
+        Assert.Equal(new[] { "Royal Pounce", "Crown Slam", "Jewel Throw", "Royal Howl" }, abilities.ab_ui_txt.Select(t => t.text).ToArray());
         g.run("press scrollPetLeft", "wait 1.1");
         Assert.Equal(0, abilities.currentPetEquiped);
+        Assert.Equal(new[] { "Pom Slash", "Bone Slam", "Bone Throw", "Bark Beam" }, abilities.ab_ui_txt.Select(t => t.text).ToArray());
         Assert.Contains("(shown)", g.show("player_ability_manager.displayPets[0]"));
         Assert.Contains("(hidden)", g.show("player_ability_manager.displayPets[3]"));
         g.run("press unequip_pets");
@@ -51,6 +52,9 @@ public class pet_tests
         g.run("wait 2", "press petAb1");
         Assert.Equal(80, health.sp);
         Assert.Contains("ab_melee: trigger", g.show("player_ability_manager.animator"));
+        Assert.Empty(Object.FindObjectsOfType<projectile_logic>());
+        g.run("wait 0.3");
+        Assert.Single(Object.FindObjectsOfType<projectile_logic>());
         Assert.Equal(1f, abilities.ab_ui_slider[0].maxValue);
         g.run("wait 1.2");
         Assert.Equal(2f, abilities.ab_ui_slider[0].maxValue);

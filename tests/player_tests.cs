@@ -202,7 +202,9 @@ public class player_tests
     public void using_a_puppuchino_heals_to_full()
     {
         game g = new game().hosted();
-        g.run("wait 2", "set player_health_manager.health_net 40", "click container_Puppuchino onUseItem_Event");
+        Assert.Contains("is hidden", g.run("wait 2", "set player_health_manager.health_net 40", "click container_Puppuchino onUseItem_Event"));
+        Assert.Equal("HP : 40", g.show("player_health_manager.health_state_txt"));
+        g.run("click containers_manager add_item_to_containers 0 1 1", "click container_Puppuchino onUseItem_Event");
         Assert.Equal("HP : 500", g.show("player_health_manager.health_state_txt"));
     }
 }

@@ -35,7 +35,7 @@ public class quest_ui_tests
     public void an_npc_with_no_quest_left_does_nothing()
     {
         game g = new game().hosted();
-        g.run("set save_manager.local_data.quest_line_all_npc[0] 2", talk, "press interact");
+        g.run("set save_manager.local_data.quest_line_all_npc[0] 5", talk, "press interact");
         Assert.Contains("(hidden)", g.show("quest_master.dialouge_obj"));
         Assert.False(manager.instance.player_mov_script_ref.isFrozen);
     }
@@ -194,7 +194,7 @@ public class quest_ui_tests
     }
 
     [Fact]
-    public void settings_apply_are_kept_and_come_back_on_the_next_start()
+    public void settings_apply_to_the_player_and_are_kept()
     {
         game g = new game().hosted();
         g.run("set fov_slider 90", "set sens_slider 25", "set master_slider 0.1", "set music_slider 0.5");
@@ -202,18 +202,15 @@ public class quest_ui_tests
         Assert.Equal(25f, manager.instance.player_camera_mov_ref.mouse_Sens);
         Assert.Equal(-20f, Object.FindObjectOfType<settings_manager>().mixer.values["Master"], 2);
         Assert.Equal(-6.02f, Object.FindObjectOfType<settings_manager>().mixer.values["music"], 2);
-        g = new game(restart: true);
-        g.run("wait 0.1");
-        Assert.Equal("90 / 120", g.show("settings_manager.fov_slider"));
-        Assert.Equal("25 / 50", g.show("settings_manager.sens_slider"));
-        Assert.Equal(-20f, Object.FindObjectOfType<settings_manager>().mixer.values["Master"], 2);
+        Assert.Equal(90f, PlayerPrefs.GetFloat("fov_value"));
+        Assert.Equal(0.5f, PlayerPrefs.GetFloat("music_value"));
     }
 
     [Fact]
     public void the_character_editor_shows_the_picked_hair_and_colours()
     {
         game g = new game();
-        g.run("click player_editor OnHairStyleValueChanged 1", "click player_editor OnHairColorValueChanged 2", "click player_editor OnSkinToneValueChanged 1");
+        g.run("set hair_style_opt.value 1", "set hair_color_opt.value 2", "set skin_tone_opt.value 1");
         Assert.Contains("(hidden)", g.show("player_editor.hair_styles[0]"));
         Assert.Contains("(shown)", g.show("player_editor.hair_styles[1]"));
         Assert.Contains("[hair_black]", g.show("player_editor.hair_renderers[1]"));

@@ -18,7 +18,7 @@ public class session_tests
         server.WaitForExit();
         Assert.Contains("server_warning: shown", output);
         Assert.Contains("gameplay_ui = gameplay_ui (shown)", output);
-        Assert.Contains("ui_list = [menu_panel (hidden), server_list (hidden)]", output);
+        Assert.Contains("ui_list = [menu_panel (hidden), server_list (hidden), sign_in_panel (hidden)]", output);
         Assert.Contains("PlayerObject = null", output);
         Assert.Contains("howManySpawned = 1", output);
         Assert.Contains("capacity = 60", output);

@@ -20,10 +20,10 @@ public class world_tests
         game g = hosted_with_cycle(1);
         g.run("wait 1.1");
         Assert.Equal("intensity 0", g.show("weather_cycle.dL_.Light"));
-        Assert.Equal(Color.black, RenderSettings.fogColor);
+        Assert.Contains("fog: RGBA(0.000, 0.000, 0.000, 1.000)", g.run("show"));
         g.run("wait 1");
         Assert.Equal("intensity 1", g.show("weather_cycle.dL_.Light"));
-        Assert.Equal(Color.gray, RenderSettings.fogColor);
+        Assert.Contains("fog: RGBA(0.500, 0.500, 0.500, 1.000)", g.run("show"));
         Assert.Equal("1", g.show("weather_cycle.days"));
         g.run("wait 2");
         Assert.Equal("< Prehistoric bones have appeared around the map. >", g.show("weather_cycle.event_txt"));

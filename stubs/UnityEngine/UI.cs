@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI, UnityEngine.Events, UnityEngine.EventSystems and TextMeshPro (TMPro): the widgets
-// keep their state (texts, slider values clamped to min/max, toggles, images) so the host can read the screen. Own code.
+// keep their state (texts, slider values clamped to min/max, toggles, dropdowns, images) so the host can read the screen. Own code.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -127,6 +127,18 @@ namespace TMPro
 
     public class TMP_Dropdown : UnityEngine.UI.Selectable
     {
-        public int value;
+        int value_;
+        public UnityEvent<int> onValueChanged = new UnityEvent<int>();
+
+        public int value
+        {
+            get => value_;
+            set
+            {
+                if (value == value_) return;
+                value_ = value;
+                onValueChanged.Invoke(value_);
+            }
+        }
     }
 }
