@@ -19,10 +19,10 @@ public static class scenes
     static GameObject player_prefab, doodle_prefab, msg_prefab, popup_prefab, slam_prefab, star_prefab, attack_prefab;
     static GameObject[] mob_prefabs;
 
-    //a fresh world at the menu (scene 0); a restart keeps PlayerPrefs and the services' data
-    public static void start(bool restart = false)
+    //the world at the menu (scene 0), with PlayerPrefs and the services' data as kept in their files
+    public static void start()
     {
-        Runner.reset(restart);
+        Runner.reset();
         discord_controller.instanceExists = false;
         build_assets();
         Runner.register_scene(0, "menu", build_menu);

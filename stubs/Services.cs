@@ -1,4 +1,5 @@
-// Stand-in for Unity Gaming Services (Core, Authentication, Cloud Save, Leaderboards): sign-in and cloud servers are not rebuilt; accounts, saves and scores are kept in memory for the process. Own code.
+// Stand-in for Unity Gaming Services (Core, Authentication, Cloud Save, Leaderboards): sign-in and cloud servers are not rebuilt; accounts, saves and scores
+// are kept in files beside PlayerPrefs, read at start and written after each change, as the servers keep them between starts. Own code.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,14 +64,19 @@ namespace Unity.Services.Authentication
             public string username, password, id, name;
         }
 
+        class accounts_file
+        {
+            public Dictionary<string, user_account> by_username = new Dictionary<string, user_account>();
+            public Dictionary<string, user_account> by_openid = new Dictionary<string, user_account>();
+        }
+
         const int invalid_input = 400, wrong_credentials = 401, unknown_user = 404, conflict = 409;
         const string id_chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
 
         public static AuthenticationService Instance { get; } = new AuthenticationService();
 
-        readonly Dictionary<string, user_account> by_username = new Dictionary<string, user_account>();
-        readonly Dictionary<string, user_account> by_openid = new Dictionary<string, user_account>();
-        readonly HashSet<string> ids = new HashSet<string>();
+        accounts_file accounts = new accounts_file();
+        HashSet<string> ids = new HashSet<string>();
         user_account current;
 
         AuthenticationService() { }
@@ -80,10 +86,15 @@ namespace Unity.Services.Authentication
         public string PlayerName => current?.name;
         public PlayerInfo PlayerInfo => current == null ? null : new PlayerInfo { Username = current.username, Id = current.id };
 
-        public static void reset()
+        //read at start; signed out
+        public static void load()
         {
-            Instance.by_username.Clear(); Instance.by_openid.Clear(); Instance.ids.Clear(); Instance.current = null;
+            Instance.accounts = global::UnityEngine.kept_files.read<accounts_file>("accounts.json");
+            Instance.ids = new HashSet<string>(Instance.accounts.by_username.Values.Concat(Instance.accounts.by_openid.Values).Select(a => a.id));
+            Instance.current = null;
         }
+
+        void keep() => global::UnityEngine.kept_files.write("accounts.json", accounts);
 
         public Task SignUpWithUsernamePasswordAsync(string username, string password)
         {
@@ -91,10 +102,11 @@ namespace Unity.Services.Authentication
             {
                 check_signed_out();
                 if (string.IsNullOrWhiteSpace(username)) throw new AuthenticationException(invalid_input, "Username cannot be empty.");
-                if (by_username.ContainsKey(username)) throw new AuthenticationException(conflict, "Username already exists.");
+                if (accounts.by_username.ContainsKey(username)) throw new AuthenticationException(conflict, "Username already exists.");
                 if (password == null || password.Length < 8) throw new AuthenticationException(invalid_input, "Password must be at least 8 characters long.");
                 var a = new user_account { username = username, password = password, id = new_id() };
-                by_username[username] = a;
+                accounts.by_username[username] = a;
+                keep();
                 return current = a;
             });
         }
@@ -104,7 +116,7 @@ namespace Unity.Services.Authentication
             return service_frames.later(() =>
             {
                 check_signed_out();
-                if (username == null || !by_username.TryGetValue(username, out var a)) throw new AuthenticationException(unknown_user, "Invalid username or password: no such user.");
+                if (username == null || !accounts.by_username.TryGetValue(username, out var a)) throw new AuthenticationException(unknown_user, "Invalid username or password: no such user.");
                 if (a.password != password) throw new AuthenticationException(wrong_credentials, "Invalid username or password.");
                 return current = a;
             });
@@ -117,7 +129,11 @@ namespace Unity.Services.Authentication
                 check_signed_out();
                 if (string.IsNullOrWhiteSpace(idToken)) throw new AuthenticationException(invalid_input, "OpenID Connect token cannot be empty.");
                 string key = idProviderName + "\n" + idToken;
-                if (!by_openid.TryGetValue(key, out var a)) by_openid[key] = a = new user_account { id = new_id() };
+                if (!accounts.by_openid.TryGetValue(key, out var a))
+                {
+                    accounts.by_openid[key] = a = new user_account { id = new_id() };
+                    keep();
+                }
                 return current = a;
             });
         }
@@ -128,7 +144,9 @@ namespace Unity.Services.Authentication
             {
                 if (current == null) throw new AuthenticationException(wrong_credentials, "Player is not signed in.");
                 if (string.IsNullOrWhiteSpace(playerName)) throw new AuthenticationException(invalid_input, "Player name cannot be empty.");
-                return current.name = playerName;
+                current.name = playerName;
+                keep();
+                return playerName;
             });
         }
 
@@ -178,13 +196,13 @@ namespace Unity.Services.CloudSave
 
     public class CloudSaveService
     {
-        internal static readonly Dictionary<string, Dictionary<string, string>> saves = new Dictionary<string, Dictionary<string, string>>();
+        internal static Dictionary<string, Dictionary<string, string>> saves = new Dictionary<string, Dictionary<string, string>>();
 
         public static CloudSaveService Instance { get; } = new CloudSaveService();
 
         public CloudSaveData Data { get; } = new CloudSaveData();
 
-        public static void reset() => saves.Clear();
+        public static void load() => saves = global::UnityEngine.kept_files.read<Dictionary<string, Dictionary<string, string>>>("cloudsave.json");
 
         internal static string signed_in_id()
         {
@@ -206,6 +224,7 @@ namespace Unity.Services.CloudSave
                 string id = CloudSaveService.signed_in_id();
                 if (!CloudSaveService.saves.TryGetValue(id, out var store)) CloudSaveService.saves[id] = store = new Dictionary<string, string>();
                 foreach (var kv in data) store[kv.Key] = JsonConvert.SerializeObject(kv.Value);
+                global::UnityEngine.kept_files.write("cloudsave.json", CloudSaveService.saves);
                 return true;
             });
         }
@@ -263,12 +282,16 @@ namespace Unity.Services.Leaderboards
             public long seq;
         }
 
-        static readonly Dictionary<string, Dictionary<string, score_row>> boards = new Dictionary<string, Dictionary<string, score_row>>();
+        static Dictionary<string, Dictionary<string, score_row>> boards = new Dictionary<string, Dictionary<string, score_row>>();
         static long next_seq;
 
         public static LeaderboardsService Instance { get; } = new LeaderboardsService();
 
-        public static void reset() => boards.Clear();
+        public static void load()
+        {
+            boards = global::UnityEngine.kept_files.read<Dictionary<string, Dictionary<string, score_row>>>("leaderboards.json");
+            next_seq = boards.Values.SelectMany(b => b.Values).Select(r => r.seq + 1).DefaultIfEmpty(0).Max();
+        }
 
         public Task<LeaderboardEntry> AddPlayerScoreAsync(string leaderboardId, double score)
         {
@@ -278,6 +301,7 @@ namespace Unity.Services.Leaderboards
                 string id = auth.PlayerId ?? throw new RequestFailedException(401, "Leaderboards: player is not signed in.");
                 if (!boards.TryGetValue(leaderboardId, out var board)) boards[leaderboardId] = board = new Dictionary<string, score_row>();
                 board[id] = new score_row { id = id, name = auth.PlayerName, score = score, seq = next_seq++ };
+                global::UnityEngine.kept_files.write("leaderboards.json", boards);
                 return ranked(leaderboardId).First(e => e.PlayerId == id);
             });
         }

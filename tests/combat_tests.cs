@@ -156,9 +156,12 @@ public class combat_tests
         game g = new game().hosted();
         g.run("set enemy_spawner.maxSpawn 1", "wait 5.5");
         entity_ai hound = mob();
-        Vector3 destination = hound.GetComponent<UnityEngine.AI.NavMeshAgent>().destination;
-        g.run("wait 5");
-        Assert.NotEqual(destination, hound.GetComponent<UnityEngine.AI.NavMeshAgent>().destination);
+        UnityEngine.AI.NavMeshAgent agent = hound.GetComponent<UnityEngine.AI.NavMeshAgent>();
+        Vector3 destination = agent.destination;
+        for (int i = 0; i < 50 && agent.destination == destination; i++) g.run("wait 0.2");
+        Assert.Equal(0f, agent.destination.y);
+        g.run("wait 1");
+        Assert.Equal(1f, hound.transform.position.y, 3);
         g.run("goto Bonehound(Clone)");
         for (int i = 0; i < 25 && me.GetComponent<player_health_manager>().health_net.Value == 500; i++) g.run("wait 0.2");
         Assert.InRange(me.GetComponent<player_health_manager>().health_net.Value, 400, 495);

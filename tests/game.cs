@@ -1,5 +1,6 @@
 // The tests' one helper: a fresh world at the menu, driven through the host's commands. The game is one world
 // per process (singletons, PlayerPrefs, the services), so the tests run one at a time.
+using System.Diagnostics;
 using System.Linq;
 using Xunit;
 
@@ -9,7 +10,26 @@ public class game
 {
     readonly host commands = new host();
 
-    public game(bool restart = false) { scenes.start(restart); }
+    //a fresh world keeps its data (PlayerPrefs, the services' files) in a fresh folder; a restart starts again on the same folder
+    public game(bool restart = false)
+    {
+        if (!restart) System.Environment.SetEnvironmentVariable("POMERANIAN_DATA", fresh_data_folder());
+        scenes.start();
+    }
+
+    public static string fresh_data_folder() => System.IO.Directory.CreateTempSubdirectory("pomeranian_").FullName;
+
+    //starts the host as a program on that data folder, types the commands, then quit, and returns all it printed
+    public static string play(string data, string arguments, params string[] lines)
+    {
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", $"\"{typeof(host).Assembly.Location}\" {arguments}") { RedirectStandardInput = true, RedirectStandardOutput = true };
+        start.Environment["POMERANIAN_DATA"] = data;
+        using Process program = Process.Start(start);
+        program.StandardInput.Write(string.Join("\n", lines) + "\nquit\n");
+        string output = program.StandardOutput.ReadToEnd();
+        program.WaitForExit();
+        return output;
+    }
 
     //runs the commands, one a line, and returns all they printed
     public string run(params string[] lines) => string.Concat(lines.Select(commands.run));

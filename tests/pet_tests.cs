@@ -77,7 +77,7 @@ public class pet_tests
     [Fact]
     public void the_area_attack_slam_empties_a_field_into_the_casters_bones()
     {
-        game g = new game().hosted();
+        game g = new game().hosted().mobs_held_off();
         g.run("goto field_A", "press petAb2", "wait 3");
         Assert.Equal(100, game.save.local_data.player_bones);
         Assert.Equal("0", g.show("field_A.farming_area_script.capacity"));

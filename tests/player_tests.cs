@@ -41,7 +41,7 @@ public class player_tests
     [Fact]
     public void holding_jump_hops_again_on_landing_only_with_auto_hop()
     {
-        game g = new game().hosted();
+        game g = new game().hosted().mobs_held_off();
         g.run("hold jump", "wait 0.1");
         Assert.False(my<player_movement>().iS_grounded);
         Assert.Contains("jump: True", g.show("player_visual_manager.animator"));
@@ -55,7 +55,7 @@ public class player_tests
     [Fact]
     public void air_strafing_speeds_up_past_walking_until_max_speed_limit()
     {
-        game g = new game().hosted();
+        game g = new game().hosted().mobs_held_off();
         g.run("move 1 1", "hold jump", "wait 3");
         Vector3 from = me.transform.position;
         g.run("wait 1");
@@ -136,7 +136,7 @@ public class player_tests
     [Fact]
     public void karma_shows_its_bar_ticks_down_and_hurts_each_tick()
     {
-        game g = new game().hosted();
+        game g = new game().hosted().mobs_held_off();
         g.run("wait 2", "set player_health_manager.regen_efficiency 0", "click player_health_manager receive_effect 2 20", "wait 0.1");
         Assert.Contains("(shown)", g.show("player_health_manager.Buffs_N_DeBuffs_ref[2].gameObject"));
         Assert.Matches("^(20|19)$", g.show("player_health_manager.Buffs_N_DeBuffs_ref[2].duration_txt"));
@@ -150,7 +150,7 @@ public class player_tests
     [Fact]
     public void death_freezes_hides_the_hands_and_respawns_after_four_seconds()
     {
-        game g = new game().hosted();
+        game g = new game().hosted().mobs_held_off();
         g.run("wait 2", "move 0 1", "wait 0.5", "move 0 0", "set player_health_manager.health_net 0", "wait 0.1");
         Assert.True(my<player_movement>().isFrozen);
         Assert.Contains("death: trigger", g.show("player_health_manager.external_anim"));
@@ -165,7 +165,7 @@ public class player_tests
     [Fact]
     public void under_death_immunity_the_respawn_does_not_teleport()
     {
-        game g = new game().hosted();
+        game g = new game().hosted().mobs_held_off();
         g.run("wait 2", "click player_health_manager receive_effect 0 30", "wait 1.1", "move 0 1", "wait 1", "move 0 0");
         Vector3 at = me.transform.position;
         g.run("set player_health_manager.health_net 0", "wait 4.5");
@@ -177,7 +177,7 @@ public class player_tests
     [Fact]
     public void in_the_safe_zone_no_health_change_lands_and_a_damage_area_hurts_on_entry()
     {
-        game g = new game().hosted();
+        game g = new game().hosted().mobs_held_off();
         g.run("wait 2", "goto safe_zone", "move 0 1", "wait 0.3", "move 0 0");
         Assert.Contains("(shown)", g.show("player_health_manager.safezone_icon"));
         g.run("click manager health_change_Player_ServerRpc 0 100 0");
@@ -190,7 +190,7 @@ public class player_tests
     [Fact]
     public void continuous_or_own_damage_areas_do_not_hurt_on_entry()
     {
-        game g = new game().hosted();
+        game g = new game().hosted().mobs_held_off();
         g.run("wait 2", "set damage_area_logic.isContinous true", "goto damage_area", "move 0 1", "wait 0.3", "move 0 1", "move 0 -1", "wait 1", "move 0 0");
         Assert.Equal(500, my<player_health_manager>().health_net.Value);
         g.run("set damage_area_logic.isContinous false", "set damage_area_logic.isCreatedByPlayer true");

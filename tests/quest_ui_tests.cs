@@ -171,7 +171,7 @@ public class quest_ui_tests
     [Fact]
     public void chat_posts_plain_text_to_every_client_and_fades()
     {
-        game g = new game().hosted();
+        game g = new game().hosted().mobs_held_off();
         g.run("press Chat");
         Assert.True(communication_manager.instance.isTyping);
         g.run("wait 1");

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using Unity.Netcode;
 using Unity.Services.Authentication;
 using UnityEngine;
@@ -10,12 +9,9 @@ public class session_tests
     [Fact]
     public void dedicated_server_started_with_runserver_runs_the_world_without_a_local_player()
     {
-        ProcessStartInfo start = new ProcessStartInfo("dotnet", $"\"{typeof(host).Assembly.Location}\" -runserver") { RedirectStandardInput = true, RedirectStandardOutput = true };
-        using Process server = Process.Start(start);
-        server.StandardInput.Write("wait 8\nshow server_warning\nshow network_manager_other.gameplay_ui\nshow network_manager_other.ui_list\nshow NetworkManager.LocalClient.PlayerObject\nshow enemy_spawner.howManySpawned\n" +
-            "set field_A.farming_area_script.capacity 50\nwait 2.1\nshow field_A.farming_area_script.capacity\nwait 52\nshow weather_cycle.dL_.Light\nquit\n");
-        string output = server.StandardOutput.ReadToEnd();
-        server.WaitForExit();
+        string output = game.play(game.fresh_data_folder(), "-runserver", "wait 8", "show server_warning", "show network_manager_other.gameplay_ui", "show network_manager_other.ui_list",
+            "show NetworkManager.LocalClient.PlayerObject", "show enemy_spawner.howManySpawned", "set field_A.farming_area_script.capacity 50", "wait 2.1", "show field_A.farming_area_script.capacity",
+            "wait 52", "show weather_cycle.dL_.Light");
         Assert.Contains("server_warning: shown", output);
         Assert.Contains("gameplay_ui = gameplay_ui (shown)", output);
         Assert.Contains("ui_list = [menu_panel (hidden), server_list (hidden), sign_in_panel (hidden)]", output);
@@ -23,6 +19,23 @@ public class session_tests
         Assert.Contains("howManySpawned = 1", output);
         Assert.Contains("capacity = 60", output);
         Assert.Contains("Light = intensity 0", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    [Fact]
+    public void a_second_start_of_the_program_keeps_the_credentials_the_save_and_the_settings()
+    {
+        string data = game.fresh_data_folder();
+        game.play(data, "", "type auth_Manager.username_input pompom", "type auth_Manager.password_input Password1!", "click auth_Manager create_account", "wait 1",
+            "type network_manager_other.ip_input 127.0.0.1", "click network_manager_other host_start", "wait 1", "goto field_A", "press fire1", "wait 1", "set fov_slider 90");
+        string output = game.play(data, "", "wait 0.1", "show auth_Manager.username_input", "show auth_Manager.password_input", "click auth_Manager sign_in", "wait 1",
+            "click network_manager_other host_start", "wait 1", "show player_menu_manager.bones_txt", "show settings_manager.fov_slider", "show player_action_manager.camera_ref");
+        Assert.Contains("username_input = \"pompom\"", output);
+        Assert.Contains("password_input = \"Password1!\"", output);
+        Assert.Contains("Signed-In", output);
+        Assert.Contains("bones_txt = \"7\"", output);
+        Assert.Contains("fov_slider = 90 / 120", output);
+        Assert.Contains("camera_ref = fov 90", output);
         Assert.DoesNotContain("Exception", output);
     }
 
@@ -162,7 +175,7 @@ public class session_tests
     [Fact]
     public void the_save_loads_back_into_the_managers_and_the_autosave_runs_every_time_before_save()
     {
-        game g = new game().hosted();
+        game g = new game().hosted().mobs_held_off();
         g.run("goto field_A", "press fire1", "wait 1");
         long bones = game.save.local_data.player_bones;
         Assert.True(bones > 0);

@@ -11,7 +11,7 @@ public class world_tests
     {
         game g = new game().signed_up();
         g.run("click network_manager_other host_start", "set weather_cycle.time_for_cycle " + seconds);
-        return g;
+        return g.mobs_held_off();
     }
 
     [Fact]
@@ -43,7 +43,7 @@ public class world_tests
     [Fact]
     public void during_a_starfall_a_star_homes_in_on_each_player_explodes_and_is_despawned()
     {
-        game g = new game().hosted();
+        game g = new game().hosted().mobs_held_off();
         g.run("join rex", "set weather_cycle.iS_starfall_event true", "set weather_cycle.iS_starfall_event false");
         starfall_star_logic[] stars = Object.FindObjectsOfType<starfall_star_logic>();
         Assert.Equal(2, stars.Length);

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's object model: Object, GameObject, Component, Behaviour, MonoBehaviour,
-// ScriptableObject, the inspector attributes, Debug, Time, PlayerPrefs, Cursor and RenderSettings. Own code.
+// ScriptableObject, the inspector attributes, Debug, Time, PlayerPrefs (kept in a file), Cursor and RenderSettings. Own code.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -196,14 +196,44 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
+    //kept on disk, as Unity keeps them: written when set, read at start
     public static class PlayerPrefs
     {
-        internal static Dictionary<string, object> values = new Dictionary<string, object>();
+        static Dictionary<string, object> values = new Dictionary<string, object>();
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void SetFloat(string key, float value) => values[key] = value;
-        public static void SetString(string key, string value) => values[key] = value;
+        public static void SetFloat(string key, float value) => set(key, value);
+        public static void SetString(string key, string value) => set(key, value);
         public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+
+        static void set(string key, object value)
+        {
+            values[key] = value;
+            kept_files.write("playerprefs.json", values);
+        }
+
+        internal static void load()
+        {
+            values = kept_files.read<Dictionary<string, object>>("playerprefs.json")
+                .ToDictionary(kv => kv.Key, kv => kv.Value is string ? kv.Value : (object)System.Convert.ToSingle(kv.Value));
+        }
+    }
+
+    //the folder where PlayerPrefs and the services keep their files: $POMERANIAN_DATA, or one under the user's home
+    internal static class kept_files
+    {
+        static string path(string file)
+        {
+            string folder = System.Environment.GetEnvironmentVariable("POMERANIAN_DATA");
+            if (string.IsNullOrEmpty(folder)) folder = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), ".pomeranian_pack_simulator");
+            Directory.CreateDirectory(folder);
+            return Path.Combine(folder, file);
+        }
+
+        internal static T read<T>(string file) where T : new() =>
+            File.Exists(path(file)) ? Newtonsoft.Json.JsonConvert.DeserializeObject<T>(File.ReadAllText(path(file))) : new T();
+
+        internal static void write(string file, object data) => File.WriteAllText(path(file), Newtonsoft.Json.JsonConvert.SerializeObject(data));
     }
 
     public enum CursorLockMode { None, Locked, Confined }

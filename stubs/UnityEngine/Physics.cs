@@ -234,14 +234,24 @@ namespace UnityEngine.AI
 
     public static class NavMesh
     {
+        //the nearest ground top (a solid collider that no agent walks with) straight above or below the point, within maxDistance;
+        //none: false and a position that is not finite, as Unity's invalid result
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition };
-            return true;
+            float best = float.PositiveInfinity;
+            foreach (Collider c in Physics.solid_colliders().Where(c => c.GetComponent<NavMeshAgent>() == null))
+            {
+                var (min, max) = c.box();
+                if (sourcePosition.x < min.x || sourcePosition.x > max.x || sourcePosition.z < min.z || sourcePosition.z > max.z) continue;
+                if (Mathf.Abs(max.y - sourcePosition.y) <= maxDistance && Mathf.Abs(max.y - sourcePosition.y) < Mathf.Abs(best - sourcePosition.y)) best = max.y;
+            }
+            bool found = !float.IsInfinity(best);
+            hit = new NavMeshHit { position = found ? new Vector3(sourcePosition.x, best, sourcePosition.z) : Vector3.one * float.PositiveInfinity };
+            return found;
         }
     }
 
-    //walks straight to its destination at its speed
+    //walks straight over the ground to its destination at its speed, keeping its height above it; a point that is not finite is refused
     public class NavMeshAgent : Behaviour, IFrameUpdated
     {
         public float speed = 3.5f;
@@ -251,6 +261,7 @@ namespace UnityEngine.AI
 
         public bool SetDestination(Vector3 target)
         {
+            if (!float.IsFinite(target.x) || !float.IsFinite(target.y) || !float.IsFinite(target.z)) return false;
             destination = target;
             has_path = true;
             return true;
@@ -261,6 +272,7 @@ namespace UnityEngine.AI
             velocity = Vector3.zero;
             if (!enabled || !has_path) return;
             Vector3 to_go = destination - transform.position;
+            to_go.y = 0;
             if (to_go.magnitude <= 0.01f) { has_path = false; return; }
             Vector3 step = Vector3.ClampMagnitude(to_go, speed * Time.deltaTime);
             transform.position += step;

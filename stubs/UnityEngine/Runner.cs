@@ -54,23 +54,21 @@ namespace UnityEngine
         static (int index, bool network)? pending_scene;
         internal static int active_scene;
 
-        //a fresh world: no objects, no pending work, game time at zero; a restart keeps PlayerPrefs and the services' data
-        public static void reset(bool restart = false)
+        //a fresh world: no objects, no pending work, game time at zero; PlayerPrefs and the services' data read from their files, as at a start of the program
+        public static void reset()
         {
             objects.Clear(); to_awake.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); next_frame_work.Clear();
             building = 0; pending_scene = null; exceptions = 0;
             Time.time = 0; Time.frameCount = 0;
             lock (context.posted) context.posted.Clear();
-            if (!restart) PlayerPrefs.values.Clear();
+            PlayerPrefs.load();
             Cursor.lockState = CursorLockMode.None;
             RenderSettings.fogColor = Color.gray;
             InputSystem.InputAction.enabled_actions.Clear();
             Unity.Netcode.NetworkManager.reset();
-            Unity.Services.Authentication.AuthenticationService.Instance.SignOut();
-            if (restart) return;
-            Unity.Services.Authentication.AuthenticationService.reset();
-            Unity.Services.CloudSave.CloudSaveService.reset();
-            Unity.Services.Leaderboards.LeaderboardsService.reset();
+            Unity.Services.Authentication.AuthenticationService.load();
+            Unity.Services.CloudSave.CloudSaveService.load();
+            Unity.Services.Leaderboards.LeaderboardsService.load();
         }
 
         //runs work with the frame loop as the SynchronizationContext, so an async script method started here resumes on the loop
