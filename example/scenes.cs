@@ -160,7 +160,7 @@ public static class scenes
 
     static GameObject mob(int id, string name, int lvl, int health)
     {
-        GameObject go = Runner.make_prefab(at(name, null, Vector3.zero, new Vector3(1, 2, 1), "hostile"));
+        GameObject go = Runner.make_prefab(at(name.Replace(' ', '_'), null, Vector3.zero, new Vector3(1, 2, 1), "hostile"));
         go.AddComponent<NetworkObject>();
         go.AddComponent<NavMeshAgent>();
         entity_ai ai = go.AddComponent<entity_ai>();

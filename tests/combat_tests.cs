@@ -127,13 +127,13 @@ public class combat_tests
     public void the_king_quest_counts_only_the_bonehound_king_and_pays_when_it_falls()
     {
         game g = new game().hosted().mobs_held_off();
-        g.run("set save_manager.local_data.quest_line_all_npc[0] 4", "goto quest_npc", "press interact", "click continue_btn",
-            "click manager spawn_enemy_playerSide_ServerRpc 0 -15,1,-40", "click manager spawn_enemy_playerSide_ServerRpc 1 15,1,-40");
-        string kill(string mob) => g.run($"set {mob}.health_net 1", $"goto {mob}", "press fire1", "wait 1", "press fire1", "wait 1");
-        kill("entity_ai#1");
+        g.run("set save_manager.local_data.quest_line_all_npc[0] 4", "goto quest_npc", "press interact", "click continue_btn", "click manager spawn_enemy_playerSide_ServerRpc 0 -15,1,-40");
+        string kill(string mob) => g.run($"set {mob}.entity_ai.health_net 1", $"goto {mob}", "press fire1", "wait 1", "press fire1", "wait 1");
+        kill("Bonehound(Clone)");
         Assert.Equal(11, game.save.local_data.player_xp);
         Assert.Equal("0 / 1", g.show("quest_manager.progress_text"));
-        kill("entity_ai#2");
+        g.run("click manager spawn_enemy_playerSide_ServerRpc 1 15,1,-40");
+        kill("Bonehound_King(Clone)");
         Assert.Equal(11 + 33 + 800, game.save.local_data.player_xp);
         Assert.Equal(5, game.save.local_data.quest_line_all_npc[0]);
     }
