@@ -604,7 +604,7 @@ public static class scenes
         q.xpReward = xp; q.treatsReward = treats; q.rewardID = 0; q.rewardsIDs = new[] { 1 }; q.rewardsAmount = new[] { 1 };
         q.quest_Type.quest_type = type;
         q.quest_Type.requiredAmount = required;
-        q.quest_Type.field_ID = 1;
+        q.quest_Type.field_ID = 1; //field B and the Bonehound King: read only by the specific kinds
         q.quest_Type.mob_ID = 1;
         return giver;
     }

@@ -230,8 +230,11 @@ namespace UnityEngine
             return Path.Combine(folder, file);
         }
 
-        internal static T read<T>(string file) where T : new() =>
-            File.Exists(path(file)) ? Newtonsoft.Json.JsonConvert.DeserializeObject<T>(File.ReadAllText(path(file))) : new T();
+        internal static T read<T>(string file) where T : new()
+        {
+            string at = path(file);
+            return File.Exists(at) ? Newtonsoft.Json.JsonConvert.DeserializeObject<T>(File.ReadAllText(at)) : new T();
+        }
 
         internal static void write(string file, object data) => File.WriteAllText(path(file), Newtonsoft.Json.JsonConvert.SerializeObject(data));
     }
