@@ -133,7 +133,7 @@ public class host
             MethodInfo info = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public);
             if (info == null) continue;
             ParameterInfo[] ps = info.GetParameters();
-            object[] values = ps.Select((p, i) => p.ParameterType == typeof(string) && i == ps.Length - 1 ? string.Join(" ", args.Skip(i)) : parse(args[i], p.ParameterType)).ToArray();
+            object[] values = ps.Select((p, i) => i >= args.Length && p.IsOptional ? System.Type.Missing : p.ParameterType == typeof(string) && i == ps.Length - 1 ? string.Join(" ", args.Skip(i)) : parse(args[i], p.ParameterType)).ToArray();
             Runner.safe(() => info.Invoke(c, values));
             return;
         }
@@ -144,7 +144,7 @@ public class host
     {
         var (holder, member, index) = path(spec);
         object current = read(holder, member, index);
-        if (current is GameObject go) current = go.GetComponent<Selectable>();
+        if (current is GameObject go) current = (object)go.GetComponent<Selectable>() ?? go.GetComponent<TMP_Text>();
         switch (current)
         {
             case Slider s: s.value = number(text); break;

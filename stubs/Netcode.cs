@@ -34,6 +34,17 @@ namespace Unity.Netcode
     }
     public class ClientRpcAttribute : System.Attribute { }
 
+    //RPCs are plain calls here: the sender is the client that makes the call, unless the caller names another
+    public struct ServerRpcReceiveParams
+    {
+        ulong? sender;
+        public ulong SenderClientId { get => sender ?? NetworkManager.Singleton.LocalClientId; set => sender = value; }
+    }
+    public struct ServerRpcParams
+    {
+        public ServerRpcReceiveParams Receive;
+    }
+
     public class NetworkObject : Behaviour
     {
         public ulong NetworkObjectId { get; internal set; }
@@ -191,6 +202,14 @@ namespace Unity.Netcode
             NetworkClient client = new NetworkClient { ClientId = next_client_id++ };
             ConnectedClients[client.ClientId] = client;
             return spawn_player(client);
+        }
+
+        //the server drops a client: its player is despawned and it is no longer connected
+        public void DisconnectClient(ulong clientId)
+        {
+            if (!ConnectedClients.TryGetValue(clientId, out NetworkClient client)) return;
+            ConnectedClients.Remove(clientId);
+            if (client.PlayerObject != null) client.PlayerObject.Despawn(true);
         }
 
         public void Shutdown()

@@ -67,7 +67,7 @@ public class quest_ui_tests
         Assert.Contains(": hidden", g.show("hamster_soul_1"));
         Assert.Equal(1, game.save.local_data.quest_line_all_npc[0] - 1);
         g = new game(restart: true);
-        g.run("wait 0.1", "click auth_Manager sign_in", "wait 1", "click network_manager_other host_start", "wait 1");
+        g.run("wait 0.1", "type auth_Manager.password_input Password1!", "click auth_Manager sign_in", "wait 1", "click network_manager_other host_start", "wait 1");
         Assert.Contains(": hidden", g.show("hamster_soul_1"));
         Assert.Contains(": shown", g.show("hamster_soul_0"));
     }

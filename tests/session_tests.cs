@@ -28,10 +28,10 @@ public class session_tests
         string data = game.fresh_data_folder();
         game.play(data, "", "type auth_Manager.username_input pompom", "type auth_Manager.password_input Password1!", "click auth_Manager create_account", "wait 1",
             "type network_manager_other.ip_input 127.0.0.1", "click network_manager_other host_start", "wait 1", "goto field_A", "press fire1", "wait 1", "set fov_slider 90");
-        string output = game.play(data, "", "wait 0.1", "show auth_Manager.username_input", "show auth_Manager.password_input", "click auth_Manager sign_in", "wait 1",
+        string output = game.play(data, "", "wait 0.1", "show auth_Manager.username_input", "show auth_Manager.password_input", "type auth_Manager.password_input Password1!", "click auth_Manager sign_in", "wait 1",
             "click network_manager_other host_start", "wait 1", "show player_menu_manager.bones_txt", "show settings_manager.fov_slider", "show player_action_manager.camera_ref");
         Assert.Contains("username_input = \"pompom\"", output);
-        Assert.Contains("password_input = \"Password1!\"", output);
+        Assert.Contains("password_input = \"\"", output);
         Assert.Contains("Signed-In", output);
         Assert.Contains("bones_txt = \"7\"", output);
         Assert.Contains("fov_slider = 90 / 120", output);
@@ -95,6 +95,11 @@ public class session_tests
         Assert.Contains("(hidden)", g.show("manager.ban_msg"));
         Assert.Equal("world", SceneManager.GetActiveScene().name);
         Assert.NotNull(NetworkManager.Singleton.LocalClient.PlayerObject);
+        //a banned client that joins is dropped by the server, whatever id it sends
+        g.run("join rex");
+        manager.instance.check_player_status_ServerRpc("else", 0, new ServerRpcParams { Receive = new ServerRpcReceiveParams { SenderClientId = 1 } });
+        Assert.False(NetworkManager.Singleton.ConnectedClients.ContainsKey(1));
+        Assert.Contains("(hidden)", g.show("manager.ban_msg"));
     }
 
     [Fact]
@@ -103,7 +108,7 @@ public class session_tests
         game g = new game().signed_up();
         Assert.Equal("pompom", AuthenticationService.Instance.PlayerName);
         Assert.Equal("pompom", PlayerPrefs.GetString("usr_name"));
-        Assert.Equal("Password1!", PlayerPrefs.GetString("usr_pas"));
+        Assert.False(PlayerPrefs.HasKey("usr_pas"));
         Assert.Equal("pompom", manager.instance.playerUsername);
         Assert.Equal(AuthenticationService.Instance.PlayerId, manager.instance.player_ID);
         Assert.Contains("(hidden)", g.show("auth_Manager.sign_in_panel"));
@@ -132,7 +137,7 @@ public class session_tests
         game g = new game(restart: true);
         g.run("wait 0.1");
         Assert.Equal("pompom", g.show("auth_Manager.username_input"));
-        Assert.Equal("Password1!", g.show("auth_Manager.password_input"));
+        Assert.Equal("", g.show("auth_Manager.password_input"));
         g.run("type auth_Manager.password_input Wrong-pass1", "click auth_Manager sign_in", "wait 1");
         Assert.Contains("password", g.show("auth_Manager.error_msg_txt").ToLower());
         Assert.False(AuthenticationService.Instance.IsSignedIn);
@@ -180,7 +185,7 @@ public class session_tests
         long bones = game.save.local_data.player_bones;
         Assert.True(bones > 0);
         g = new game(restart: true);
-        g.run("wait 0.1", "click auth_Manager sign_in", "wait 1", "click network_manager_other host_start", "wait 1");
+        g.run("wait 0.1", "type auth_Manager.password_input Password1!", "click auth_Manager sign_in", "wait 1", "click network_manager_other host_start", "wait 1");
         Assert.Equal(bones, game.save.local_data.player_bones);
         Assert.Equal(bones.ToString(), g.show("player_menu_manager.bones_txt"));
         Assert.Equal("Common Pom", g.show("pet_settings.name_txt_local[0]"));
@@ -201,7 +206,7 @@ public class session_tests
         game.save.local_data.player_bones = 90;
         g.run("goto exchange_npc", "press interact", "wait 1");
         g = new game(restart: true);
-        g.run("wait 0.1", "type auth_Manager.username_input alpha", "click auth_Manager sign_in", "wait 1");
+        g.run("wait 0.1", "type auth_Manager.username_input alpha", "type auth_Manager.password_input Password1!", "click auth_Manager sign_in", "wait 1");
         Assert.Equal("1. beta: 30\n2. alpha: 10\n", leaderboards_manager.instance.boards_txt[0].text);
     }
 }

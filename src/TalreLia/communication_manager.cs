@@ -21,12 +21,13 @@ public class communication_manager : NetworkBehaviour
     private Color img_color;
 
     private static event System.Action<string> OnMessage;
+    private Input_ac_manager act;
 
     private void Awake()
     {
         instance = this;
 
-        Input_ac_manager act = new Input_ac_manager();
+        act = new Input_ac_manager();
         act.Enable();
 
         act.UI.Chat.performed += Input_onChat;
@@ -77,10 +78,11 @@ public class communication_manager : NetworkBehaviour
 
     public override void OnDestroy()
     {
-        if (!IsOwner)
-            return;
+        act.UI.Chat.performed -= Input_onChat;
+        act.Disable();
 
-        OnMessage -= HandleNewMessage;
+        if (IsOwner)
+            OnMessage -= HandleNewMessage;
 
         base.OnDestroy();
     }

@@ -205,6 +205,11 @@ namespace UnityEngine
         public static void SetString(string key, string value) => set(key, value);
         public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static void DeleteKey(string key)
+        {
+            values.Remove(key);
+            kept_files.write("playerprefs.json", values);
+        }
 
         static void set(string key, object value)
         {

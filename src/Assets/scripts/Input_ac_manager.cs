@@ -8,12 +8,22 @@ public class Input_ac_manager
 
     public void Enable()
     {
-        foreach (InputAction action in new InputAction[] { Player.movement, Player.camera, Player.jump, Player.unlockMouse, Player.interact, Player.fire1,
-            Player.scrollPetRight, Player.scrollPetLeft, Player.unequip_pets, Player.petAb1, Player.petAb2, Player.petAb3, Player.petAb4, Player.menu, UI.Chat })
+        foreach (InputAction action in actions())
         {
             action.Enable();
         }
     }
+
+    public void Disable()
+    {
+        foreach (InputAction action in actions())
+        {
+            action.Disable();
+        }
+    }
+
+    InputAction[] actions() => new InputAction[] { Player.movement, Player.camera, Player.jump, Player.unlockMouse, Player.interact, Player.fire1,
+        Player.scrollPetRight, Player.scrollPetLeft, Player.unequip_pets, Player.petAb1, Player.petAb2, Player.petAb3, Player.petAb4, Player.menu, UI.Chat };
 
     public class PlayerActions
     {

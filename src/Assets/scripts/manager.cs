@@ -65,14 +65,16 @@ public class manager : NetworkBehaviour
 
     }
     [ServerRpc(RequireOwnership = false)]
-    public void check_player_status_ServerRpc(FixedString32Bytes user_id_, ulong id)
+    public void check_player_status_ServerRpc(FixedString32Bytes user_id_, ulong id, ServerRpcParams rpc_params = default)
     {
         string user_id = user_id_.ToString();
+        id = rpc_params.Receive.SenderClientId; //the server knows who calls: the id the client sends is not trusted
         for (int i = 0; i < banned_players.Count; i++)
         {
             if(user_id == banned_players[i])
             {
                 ban_player_ClientRpc(id);
+                if (id != NetworkManager.ServerClientId) NetworkManager.Singleton.DisconnectClient(id); //the server drops the banned client itself
                 return;
             }
         }
@@ -93,9 +95,9 @@ public class manager : NetworkBehaviour
     //General Functions
 
     [ServerRpc(RequireOwnership = false)]
-    public void health_change_boss_ServerRpc(ulong Obj_ID, int INPUT, int TYPE)
+    public void health_change_boss_ServerRpc(ulong Obj_ID, int INPUT, int TYPE, ServerRpcParams rpc_params = default)
     {
-        if (base.IsServer)
+        if (base.IsServer && may_change_player(NetworkManager.ServerClientId, TYPE, rpc_params))
         {
             boss_behaviour B_ = NetworkManager.Singleton.SpawnManager.SpawnedObjects[Obj_ID].GetComponent<boss_behaviour>();
             if (TYPE == 0)
@@ -114,9 +116,9 @@ public class manager : NetworkBehaviour
     }
 
     [ServerRpc(RequireOwnership = false)]
-    public void health_change_basic_entity_ServerRpc(ulong Obj_ID, int INPUT, int TYPE)
+    public void health_change_basic_entity_ServerRpc(ulong Obj_ID, int INPUT, int TYPE, ServerRpcParams rpc_params = default)
     {
-        if (base.IsServer)
+        if (base.IsServer && may_change_player(NetworkManager.ServerClientId, TYPE, rpc_params))
         {
             entity_ai B_ = NetworkManager.Singleton.SpawnManager.SpawnedObjects[Obj_ID].GetComponent<entity_ai>();
             if (TYPE == 0)
@@ -135,9 +137,9 @@ public class manager : NetworkBehaviour
     }
 
     [ServerRpc(RequireOwnership = false)]
-    public void health_change_Player_ServerRpc(ulong player_ID, int INPUT, int TYPE)
+    public void health_change_Player_ServerRpc(ulong player_ID, int INPUT, int TYPE, ServerRpcParams rpc_params = default)
     {
-        if (base.IsServer)
+        if (base.IsServer && may_change_player(player_ID, TYPE, rpc_params))
         {
             player_health_manager PM_ = NetworkManager.Singleton.ConnectedClients[player_ID].PlayerObject.GetComponent<player_health_manager>();
             if (PM_.iS_safeZone_net.Value == true) return;
@@ -156,10 +158,17 @@ public class manager : NetworkBehaviour
         }
     }
 
-    [ServerRpc(RequireOwnership = false)]
-    public void effect_change_Player_ServerRpc(ulong player_ID, int INPUT, int effect_type)
+    //rights: the server changes any player or mob; a client changes its own player, and only damages (TYPE 0) another or a mob, as in PvP
+    bool may_change_player(ulong player_ID, int TYPE, ServerRpcParams rpc_params)
     {
-        if (base.IsServer)
+        ulong sender = rpc_params.Receive.SenderClientId;
+        return sender == NetworkManager.ServerClientId || sender == player_ID || TYPE == 0;
+    }
+
+    [ServerRpc(RequireOwnership = false)]
+    public void effect_change_Player_ServerRpc(ulong player_ID, int INPUT, int effect_type, ServerRpcParams rpc_params = default)
+    {
+        if (base.IsServer && may_change_player(player_ID, -1, rpc_params))
         {
             player_health_manager PM_ = NetworkManager.Singleton.ConnectedClients[player_ID].PlayerObject.GetComponent<player_health_manager>();
             PM_.receive_effect(effect_type, INPUT);
@@ -167,9 +176,11 @@ public class manager : NetworkBehaviour
     }
 
     [ServerRpc(RequireOwnership = false)]
-    public void despawn_obj_ServerRpc(ulong objID)
+    public void despawn_obj_ServerRpc(ulong objID, ServerRpcParams rpc_params = default)
     {
         NetworkObject net_object = NetworkManager.Singleton.SpawnManager.SpawnedObjects[objID];
+        ulong sender = rpc_params.Receive.SenderClientId;
+        if (sender != NetworkManager.ServerClientId && sender != net_object.OwnerClientId) return; //only the server or the object's owner despawns it
         net_object.Despawn(true);
         Destroy(net_object.gameObject);
     }

@@ -128,7 +128,7 @@ public class auth_Manager : MonoBehaviour
     void save_credentials()
     {
         PlayerPrefs.SetString("usr_name", username_input.text);
-        PlayerPrefs.SetString("usr_pas", password_input.text);
+        PlayerPrefs.DeleteKey("usr_pas"); //the password is not kept in plain PlayerPrefs: a kept one from before is removed
     }
     public void _showErrorMessage(string errorMsg)
     {
