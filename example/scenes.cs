@@ -123,6 +123,7 @@ public static class scenes
 
         attack_prefab = Runner.make_prefab(at("boss_attack", null, Vector3.zero, new Vector3(3, 3, 3), "damage_area", true));
         attack_prefab.AddComponent<damage_area_logic>().damage = 15;
+        attack_prefab.AddComponent<NetworkObject>();
 
         star_prefab = Runner.make_prefab(at("starfall_star", null, Vector3.zero, Vector3.one));
         star_prefab.AddComponent<Rigidbody>().useGravity = false;
@@ -577,6 +578,7 @@ public static class scenes
         GameObject sun = obj("sun", null);
         sun.AddComponent<Light>();
         weather_cycle weather = add<weather_cycle>("weather_cycle", null);
+        weather.gameObject.AddComponent<NetworkObject>();
         weather.dL_ = sun;
         weather.day_time = Quaternion.Euler(50, 0, 0);
         weather.night_time = Quaternion.Euler(-30, 0, 0);

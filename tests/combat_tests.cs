@@ -172,6 +172,12 @@ public class combat_tests
         Assert.Equal(0, Object.FindObjectOfType<enemy_spawner>().howManySpawned);
         g.run("wait 5");
         Assert.True(hound == null);
+        //on a client: the server's mob dies there without the client writing the server's values
+        g = new game().signed_up("rex");
+        g.run("click server_entry call_join_server", "wait 1", "click manager spawn_enemy_playerSide_ServerRpc 0 -15,1,-40", "wait 0.5", "set Bonehound(Clone).entity_ai.health_net 0", "wait 0.5");
+        Assert.Contains("die: trigger", g.show("Bonehound(Clone).entity_ai.animator"));
+        Assert.False(mob().isDead.Value);
+        Assert.Equal(0, Runner.exceptions);
     }
 
     [Fact]
@@ -193,6 +199,7 @@ public class combat_tests
         Assert.Contains("(shown)", g.show("boss_behaviour.bossbar_ui"));
         Assert.Equal("Circus Master", g.show("boss_behaviour.boss_bar_title"));
         Assert.True(me.GetComponent<player_health_manager>().health_net.Value < 500);
+        Assert.Equal("True", g.show("boss_attack(Clone).NetworkObject.IsSpawned"));
         g.run("set boss_behaviour.health_net 0", "wait 0.1");
         Assert.Equal("Circus Master, Enraged", g.show("boss_behaviour.boss_bar_title"));
         Assert.Equal("20", g.show("boss_behaviour.health_net"));
@@ -206,5 +213,6 @@ public class combat_tests
         Assert.Equal("False", g.show("boss_behaviour.isActive"));
         Assert.Equal("Circus Master", g.show("boss_behaviour.boss_bar_title"));
         Assert.Equal("30", g.show("boss_behaviour.health_net"));
+        Assert.Equal("30", g.show("boss_behaviour.boss_bar.maxValue"));
     }
 }

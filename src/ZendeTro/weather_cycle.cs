@@ -3,7 +3,7 @@ using TMPro;
 using Unity.Netcode;
 using UnityEngine;
 
-public class weather_cycle : MonoBehaviour
+public class weather_cycle : NetworkBehaviour
 {
     public static weather_cycle instance;
 

@@ -60,11 +60,11 @@ public class entity_ai : NetworkBehaviour
 	void Start()
 	{
 		initStats();
+		agent = GetComponent<NavMeshAgent>();
 
 		if (!IsServer) { return; }
 
 		StartCoroutine(refreshTarget());
-		agent = GetComponent<NavMeshAgent>();
 	}
 
 	private void initStats()
@@ -164,7 +164,7 @@ public class entity_ai : NetworkBehaviour
 
 	void die_logic()
 	{
-		if (isDead.Value) { return; }
+		if (isDead.Value || isDeadOnMySide) { return; }
 		StopAllCoroutines();
 		agent.enabled = false;
 		animator.SetBool("walk", false);
@@ -181,9 +181,10 @@ public class entity_ai : NetworkBehaviour
 				my_spawner_.howManySpawned--;
 				Invoke("destroy_object_net", 5);
 			}
+			isDead.Value = true;
 		}
 
-		isDead.Value = true;
+		isDeadOnMySide = true;
 	}
 
 	public void gib_logic()

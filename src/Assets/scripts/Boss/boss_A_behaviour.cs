@@ -80,6 +80,8 @@ public class boss_behaviour : NetworkBehaviour
         {
             if (!isEnraged)
             {
+                health_net.Value = phase2health;
+                isEnraged = true;
                 begin_phase2_ClientRpc();
             }
             else
@@ -116,22 +118,24 @@ public class boss_behaviour : NetworkBehaviour
             phase2fx.SetActive(true);
 
         }
-        if (IsServer)
-        {
-            health_net.Value = phase2health;
-            isEnraged = true;
-        }
     }
 
     void end_the_fight()
     {
         isActive.Value = false;
+        health_net.Value = phase1health;
+        isEnraged = false;
+        end_the_fight_ClientRpc();
+    }
+
+    [ClientRpc]
+    public void end_the_fight_ClientRpc()
+    {
         model_.enabled = false;
         phase2fx.SetActive(false);
         model_.material = all_model_states[0];
-        health_net.Value = phase1health;
+        boss_bar.maxValue = phase1health;
         boss_bar_title.text = titlePhase1;
-        isEnraged = false;
     }
 
     void ui_refresh()
@@ -145,6 +149,7 @@ public class boss_behaviour : NetworkBehaviour
         Vector3 spawn_Pos = target_main.position;
         yield return new WaitForSeconds(Random.Range(0.1f, 0.2f));
         GameObject attack_ = Instantiate(attacks_[attack_ID], spawn_Pos, Quaternion.identity);
+        attack_.GetComponent<NetworkObject>().Spawn();
         Destroy(attack_, 5f);
         yield return new WaitForSeconds(Random.Range(0.1f, 0.2f));
         isAttacking = false;
@@ -159,6 +164,7 @@ public class boss_behaviour : NetworkBehaviour
         Vector3 spawn_Pos = new Vector3(transform.position.x + rand_x, transform.position.y + rand_y, transform.position.z + rand_z);
 
         GameObject attack_ = Instantiate(area_defense_attack, spawn_Pos, Quaternion.identity);
+        attack_.GetComponent<NetworkObject>().Spawn();
         Destroy(attack_, 2f);
         yield return new WaitForSeconds(Random.Range(0.07f, 0.04f));
         isAttacking_area = false;

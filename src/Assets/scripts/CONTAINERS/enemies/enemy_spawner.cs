@@ -23,7 +23,7 @@ public class enemy_spawner : NetworkBehaviour
     {
         float center_x = this.transform.position.x;
         float center_z = this.transform.position.z;
-        Vector3 center = new Vector3(center_x + (Max_x + Mathf.Abs(Min_x)) / 2f, this.transform.position.y, center_z + (Max_z + Mathf.Abs(Min_z)) / 2f);
+        Vector3 center = new Vector3(center_x + (Max_x + Min_x) / 2f, this.transform.position.y, center_z + (Max_z + Min_z) / 2f);
         Vector3 size = new Vector3(Max_x - Min_x, 1, Max_z - Min_z);
 
         Gizmos.color = Color.red;

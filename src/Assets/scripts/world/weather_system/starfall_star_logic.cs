@@ -6,6 +6,7 @@ using UnityEngine;
 public class starfall_star_logic : NetworkBehaviour
 {
     [HideInInspector] public GameObject currentTarget;
+    public NetworkVariable<ulong> currentTarget_id = new NetworkVariable<ulong>();
     public GameObject dmg_area;
 
     [Header("Setup")]
@@ -23,9 +24,19 @@ public class starfall_star_logic : NetworkBehaviour
 
   
 
+    public override void OnNetworkSpawn()
+    {
+        if (IsServer)
+        {
+            currentTarget_id.Value = currentTarget.GetComponent<NetworkObject>().NetworkObjectId;
+            return;
+        }
+        currentTarget = NetworkManager.Singleton.SpawnManager.SpawnedObjects[currentTarget_id.Value].gameObject;
+    }
+
     private void Start()
     {
-        audio_source.pitch = Random.Range(-1, 2);
+        audio_source.pitch = Random.Range(0.8f, 1.2f);
     }
 
     // Update is called once per frame
