@@ -116,6 +116,10 @@ public class pet_tests
         Assert.Contains("\"player_treats\":500", output);
         g.run("wait 1");
         Assert.Equal(pet.pet_name, g.show("pet_settings.name_txt_local[2]"));
+        //a table that only the first tier weighs: every draw lands in it
+        Object.FindObjectOfType<evl_manager>().rarity_table = new[] { 1f, 0, 0, 0, 0, 0 };
+        g.run("set save_manager.local_data.player_treats 1000", "click evl_manager evl_chance_roll 2");
+        Assert.Equal(1, game.save.local_data.pet_id[2]);
     }
 
     static GameObject[] evl_manager_ribbons() => Object.FindObjectOfType<evl_manager>().ribbons;

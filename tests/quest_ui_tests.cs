@@ -51,7 +51,7 @@ public class quest_ui_tests
         string output = g.run("wait 1", "press fire1", "wait 1", "press fire1");
         Assert.Equal(500, game.save.local_data.player_xp);
         Assert.Equal(100, game.save.local_data.pet_xp[3]);
-        Assert.Equal(101, game.save.local_data.player_treats);
+        Assert.Equal(100, game.save.local_data.player_treats);
         Assert.Equal(1, containers_manager.instance.containers_[1].count);
         Assert.Equal(new[] { "XP (500)", "Treats (100)", "container_Puppuchino (container) (1)" }, Object.FindObjectsOfType<item_msg>().Select(m => m.item_name_txt.text).ToArray());
         Assert.Equal(1, game.save.local_data.quest_line_all_npc[0]);
@@ -108,7 +108,7 @@ public class quest_ui_tests
         g.run("wait 0.1", "type auth_Manager.username_input pompom", "type auth_Manager.password_input Password1!", "click auth_Manager create_account");
         string seen = "";
         for (int i = 0; i < 20; i++) { g.run("wait 0.02"); if (game_load_manager.instance.loading_screen.activeSelf) seen += game_load_manager.instance.current_action_txt.text; }
-        Assert.Contains("( Loading Doodles | 1 / 3 )", seen);
+        Assert.Contains("( Loading Doodles | 2 / 3 )", seen);
         Assert.Contains("(hidden)", g.show("game_load_manager.loading_screen"));
         Assert.Equal(3, containers_manager.instance.doodles_.Count);
         Assert.DoesNotContain(containers_manager.instance.doodles_, d => d.gameObject.activeSelf);
@@ -139,7 +139,9 @@ public class quest_ui_tests
     [Fact]
     public void the_menu_key_opens_and_closes_the_player_menu_with_its_tabs_and_texts()
     {
-        game g = new game().hosted();
+        game g = new game().signed_up();
+        g.run("press menu", "type network_manager_other.ip_input 127.0.0.1", "click network_manager_other host_start", "wait 1");
+        Assert.Contains("(hidden)", g.show("player_menu_manager.ui_menu"));
         g.run("set save_manager.local_data.player_xp 2500", "set save_manager.local_data.player_bones 42", "press menu");
         Assert.Contains("(shown)", g.show("player_menu_manager.ui_menu"));
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
@@ -152,6 +154,7 @@ public class quest_ui_tests
         Assert.Contains("(hidden)", g.show("player_menu_manager.ui_menu"));
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         Assert.False(manager.instance.player_mov_script_ref.isFrozen);
+        Assert.Equal(0, Runner.exceptions);
     }
 
     [Fact]

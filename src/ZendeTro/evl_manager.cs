@@ -66,7 +66,7 @@ public class evl_manager : MonoBehaviour
 
         /////////////////////////////////////////////////////////////////
 
-        float randomIndex = UnityEngine.Random.Range(1f, rarityNormalizer + 1);
+        float randomIndex = UnityEngine.Random.Range(0f, rarityNormalizer);
         float current_sum = 0.0f;
         int rarity_index = 0;
 

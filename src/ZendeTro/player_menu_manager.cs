@@ -19,19 +19,30 @@ public class player_menu_manager : MonoBehaviour
     public GameObject[] tabs;
 
     private bool isMenuState;
+    private Input_ac_manager act;
 
     private void Awake()
     {
         instance = this;
 
-        Input_ac_manager act = new Input_ac_manager();
+        act = new Input_ac_manager();
         act.Enable();
 
         act.Player.menu.performed += Input_onMenu;
     }
 
+    private void OnDestroy()
+    {
+        act.Player.menu.performed -= Input_onMenu;
+    }
+
     private void Input_onMenu(UnityEngine.InputSystem.InputAction.CallbackContext obj)
     {
+        if(NetworkManager.Singleton.LocalClient.PlayerObject == null)
+        {
+            return;
+        }
+
         menu_state();
     }
 

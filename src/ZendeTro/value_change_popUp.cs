@@ -19,7 +19,7 @@ public class value_change_popUp : MonoBehaviour
 
         var rand_x = Random.Range(-0.5f, 0.5f);
         rand_x += txt_.transform.position.x;
-        float rand_y = Random.Range(y_pos, y_pos+2);
+        float rand_y = Random.Range(y_pos, y_pos+2f);
         rand_y += txt_.transform.position.y;
         var rand_z = Random.Range(-0.5f, 0.5f);
         rand_z += txt_.transform.position.z;

@@ -29,7 +29,7 @@ public class game_load_manager : MonoBehaviour {
 	public void report(int i)
     {
 		progress_bar.value = (i + 1);
-		current_action_txt.text = "( " + current_action + " | " + i + " / " + current_end_goal + " )";
+		current_action_txt.text = "( " + current_action + " | " + (i + 1) + " / " + current_end_goal + " )";
 	}
 	public void task_end()
     {

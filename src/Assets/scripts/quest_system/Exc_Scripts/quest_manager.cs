@@ -123,7 +123,6 @@ public class quest_manager : MonoBehaviour
                         }
 
 
-                        save_manager.instance.local_data.player_treats += quest_.rewardsAmount[i];
                         
                     }
                 }
