@@ -34,6 +34,7 @@ public class player_menu_manager : MonoBehaviour
     private void OnDestroy()
     {
         act.Player.menu.performed -= Input_onMenu;
+        act.Disable();
     }
 
     private void Input_onMenu(UnityEngine.InputSystem.InputAction.CallbackContext obj)
