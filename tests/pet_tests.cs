@@ -17,7 +17,7 @@ public class pet_tests
         Assert.Equal("LVL:1", g.show("pet_settings.lvl_txt_local[1]"));
         Assert.Equal("DMG:9", g.show("pet_settings.dmg_txt_local[0]"));
         Assert.Equal("YLD:9", g.show("pet_settings.yield_txt_local[0]"));
-        Assert.Equal("DFN:108", g.show("pet_settings.oh_txt_local[0]"));
+        Assert.Equal("OH:108", g.show("pet_settings.oh_txt_local[0]"));
         Assert.Equal("Common Pom", g.show("pet_settings.name_txt_local[0]"));
         Assert.Equal("Common Pom", g.show("pet_settings.pet_icon_local[0].sprite"));
         Assert.Equal(new[] { true, true, false, false, false }, pet_settings.instance.stars_manager_local[0].stars.Select(s => s.activeSelf).ToArray());
@@ -84,6 +84,9 @@ public class pet_tests
         Assert.Contains("(shown)", g.show("falling_slam(Clone).falling_attack_ability.slam_vfx"));
         g.run("wait 4");
         Assert.Empty(Object.FindObjectsOfType<falling_attack_ability>());
+        g = new game().signed_up("rex");
+        g.run("click server_entry call_join_server", "wait 1", "goto field_A", "press petAb2", "wait 4");
+        Assert.Contains("(shown)", g.show("falling_slam(Clone).falling_attack_ability.slam_vfx"));
     }
 
     [Fact]

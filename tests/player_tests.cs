@@ -86,6 +86,8 @@ public class player_tests
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
         g.run("press unlockMouse");
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+        g.run("load menu", "wait 1", "press unlockMouse");
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
     }
 
     [Fact]
@@ -145,6 +147,9 @@ public class player_tests
         Assert.InRange(my<player_health_manager>().health_net.Value, 485, 494);
         g.run("wait 20");
         Assert.Contains("(hidden)", g.show("player_health_manager.Buffs_N_DeBuffs_ref[2].gameObject"));
+        int hp = my<player_health_manager>().health_net.Value;
+        g.run("click player_health_manager receive_effect 1 10", "click player_health_manager receive_effect 2 5", "wait 7");
+        Assert.InRange(hp - my<player_health_manager>().health_net.Value, 4, 5);
     }
 
     [Fact]
@@ -185,6 +190,8 @@ public class player_tests
         g.run("goto damage_area", "move 0 1", "wait 0.3", "move 0 0");
         Assert.Contains("(hidden)", g.show("player_health_manager.safezone_icon"));
         Assert.Equal(475, my<player_health_manager>().health_net.Value);
+        g.run("join rex", "set player_health_manager#2.transform.position 30,1,-20", "wait 0.3");
+        Assert.Equal(500, ((player_health_manager)host.find("player_health_manager#2")).health_net.Value);
     }
 
     [Fact]

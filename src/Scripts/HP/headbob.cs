@@ -27,6 +27,10 @@ public class headbob : MonoBehaviour
 		input_ac_t = new Input_ac_manager();
 		input_ac_t.Enable();
 	}
+	void OnDestroy()
+	{
+		input_ac_t.Disable();
+	}
     // Use this for initialization
     void Start()
 	{
@@ -41,14 +45,14 @@ public class headbob : MonoBehaviour
 
 
 		// ---------------- Walk Bobbing ----------------
-		if (x_ > 0 || z_ > 0 && p_mov.iS_grounded)
+		if ((x_ != 0 || z_ != 0) && p_mov.iS_grounded)
 		{
 			bobTimer += Time.deltaTime * walkBobSpeed;
 			float newY = defaultYPos + Mathf.Sin(bobTimer) * walkBobAmount;
 			float xTarget = x_;
 			float newX = Mathf.Sin(bobTimer) * walkBobAmount * xTarget;
 
-			transform.localPosition = new Vector3(transform.localPosition.x, newY, newX);
+			transform.localPosition = new Vector3(newX, newY, transform.localPosition.z);
 		}
 		else
 		{

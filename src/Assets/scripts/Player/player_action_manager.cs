@@ -20,7 +20,7 @@ public class player_action_manager : NetworkBehaviour
 	public TMP_Text dmg_stack_txt;
 	[Header("Setup")]
 	public Transform ray_point;
-	public LayerMask ignoreLayer = 31;
+	public LayerMask ignoreLayer = 1 << 31;
 	[HideInInspector]
 	public Transform current_Target;
 	[Header("References")]
@@ -45,6 +45,8 @@ public class player_action_manager : NetworkBehaviour
 	private bool isSwinging;
 	private bool isDigging;
 	private float timer_dmg_stack;
+	private Coroutine swing_coroutine;
+	private Input_ac_manager input_ac_manager;
 	private void Input_onInteract(InputAction.CallbackContext obj)
 	{
 		interact_logic();
@@ -60,7 +62,7 @@ public class player_action_manager : NetworkBehaviour
 			manager.instance.player_action_ref = this;
 			manager.instance.player_UI = player_ui;
 			base.gameObject.layer = 31;
-			Input_ac_manager input_ac_manager = new Input_ac_manager();
+			input_ac_manager = new Input_ac_manager();
 			input_ac_manager.Enable();
 			input_ac_manager.Player.interact.performed += Input_onInteract;
 			input_ac_manager.Player.fire1.performed += Input_onFire1;
@@ -70,6 +72,14 @@ public class player_action_manager : NetworkBehaviour
 			player_ui.SetActive(value: false);
 			base.gameObject.layer = 30;
 		}
+	}
+	public override void OnDestroy()
+	{
+		if (input_ac_manager != null)
+		{
+			input_ac_manager.Disable();
+		}
+		base.OnDestroy();
 	}
 	private void Update()
 	{
@@ -93,7 +103,7 @@ public class player_action_manager : NetworkBehaviour
 	}
 	private void trigger_logic()
 	{
-		if (Physics.SphereCast(ray_point.position, 0.2f, ray_point.forward, out var hitInfo, ~(int)ignoreLayer))
+		if (Physics.SphereCast(ray_point.position, 0.2f, ray_point.forward, out var hitInfo, float.PositiveInfinity, ~(int)ignoreLayer))
 		{
 			if (hitInfo.transform.CompareTag("Player") && !isSwinging && !isDigging)
 			{
@@ -102,11 +112,11 @@ public class player_action_manager : NetworkBehaviour
 				float num = Vector3.Distance(base.transform.position, hitInfo.transform.position);
 				if (num < 3f)
 				{
-					StartCoroutine(swing_sequence());
+					swing_coroutine = StartCoroutine(swing_sequence());
 				}
 				else if (num < 30f && (double)num > 7.5)
 				{
-					StartCoroutine(quick_swing_sequence(hitInfo.point));
+					swing_coroutine = StartCoroutine(quick_swing_sequence(hitInfo.point));
 				}
 				state_txt.text = "Player";
 				Invoke("reset_state", 2f);
@@ -139,7 +149,7 @@ public class player_action_manager : NetworkBehaviour
 	}
 	private void interact_logic()
 	{
-		if (!Physics.SphereCast(ray_point.position, 0.2f, ray_point.forward, out var hitInfo, ~(int)ignoreLayer))
+		if (!Physics.SphereCast(ray_point.position, 0.2f, ray_point.forward, out var hitInfo, float.PositiveInfinity, ~(int)ignoreLayer))
 		{
 			return;
 		}
@@ -196,7 +206,7 @@ public class player_action_manager : NetworkBehaviour
 		{
 			value_change_popUp.instance.call_a_dmg_popUp("32CD32", $"•{num4}", current_Target.position, 2);
 		}
-		if (ability_manager_ref.isActiveAndEnabled)
+		if (ability_manager_ref.iS_A_PetEquiped)
 		{
 			value_change_popUp.instance.call_a_dmg_popUp("FFA500", $"-{num2}", current_Target.position, 2);
 		}
@@ -368,7 +378,7 @@ public class player_action_manager : NetworkBehaviour
 	private IEnumerator tool_collision_()
 	{
 		animator.SetBool(swing_anim, value: false);
-		StopCoroutine(swing_sequence());
+		StopCoroutine(swing_coroutine);
 		animator.SetBool(collide_anim, value: true);
 		yield return new WaitForSeconds(1f);
 		animator.SetBool(collide_anim, value: false);

@@ -41,7 +41,7 @@ public class player_health_manager : NetworkBehaviour
 		Invoke("DelayedStart", 2f);
 		if (base.IsOwner)
 		{
-			health_net.Value = 1;
+			manager.instance.health_change_Player_ServerRpc(base.OwnerClientId, 1, 2);
 			save_manager.instance.give_me_my_data();
 			call_check_stats(should_Max_Regen: true);
 			StartCoroutine(do_a_tick());
@@ -97,8 +97,8 @@ public class player_health_manager : NetworkBehaviour
 		if (Buffs_N_DeBuffs[2] > 0)
 		{
 			health_state_txt.text += $" <#FF00DC>KRM ( -{Buffs_N_DeBuffs[2]} )";
-			krm_bar.value = Buffs_N_DeBuffs[2];
 		}
+		krm_bar.value = Buffs_N_DeBuffs[2];
 		health_bar.value = health_net.Value;
 		sp_state_txt.text = $"SP : {sp}";
 		sp_bar.value = sp;
@@ -147,6 +147,10 @@ public class player_health_manager : NetworkBehaviour
 	}
 	private void OnTriggerEnter(Collider other)
 	{
+		if (!base.IsOwner)
+		{
+			return;
+		}
 		if (other.tag == "safezone")
 		{
 			iS_safeZone_net.Value = true;
@@ -171,6 +175,10 @@ public class player_health_manager : NetworkBehaviour
 	}
 	private void OnTriggerExit(Collider other)
 	{
+		if (!base.IsOwner)
+		{
+			return;
+		}
 		if (other.tag == "safezone")
 		{
 			iS_safeZone_net.Value = false;
@@ -185,10 +193,10 @@ public class player_health_manager : NetworkBehaviour
 			{
 				Buffs_N_DeBuffs[i]--;
 				Buffs_N_DeBuffs_ref[i].ui_refresh(Buffs_N_DeBuffs[i], bar_update: false);
-				effects_call_and_logic();
 			}
 			yield return null;
 		}
+		effects_call_and_logic();
 		regen_();
 		yield return new WaitForSeconds(1f);
 		StartCoroutine(do_a_tick());

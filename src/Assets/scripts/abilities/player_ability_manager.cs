@@ -49,6 +49,7 @@ public class player_ability_manager : NetworkBehaviour
 
     private int temporary_ab_type;
     private ability_set temporary_pet_ability_set;
+    private Input_ac_manager playerControls;
 
     private void Start()
     {
@@ -56,7 +57,7 @@ public class player_ability_manager : NetworkBehaviour
         {
             return;
         }
-        Input_ac_manager playerControls = new Input_ac_manager();
+        playerControls = new Input_ac_manager();
         playerControls.Enable();
         playerControls.Player.scrollPetRight.performed += Input_onScrollRight;
         playerControls.Player.scrollPetLeft.performed += Input_onScrollLeft;
@@ -66,6 +67,15 @@ public class player_ability_manager : NetworkBehaviour
         playerControls.Player.petAb2.performed += Input_petAb2;
         playerControls.Player.petAb3.performed += Input_petAb3;
         playerControls.Player.petAb4.performed += Input_petAb4;
+    }
+
+    public override void OnDestroy()
+    {
+        if (playerControls != null)
+        {
+            playerControls.Disable();
+        }
+        base.OnDestroy();
     }
 
     private void Input_onScrollRight(UnityEngine.InputSystem.InputAction.CallbackContext obj)
@@ -129,6 +139,10 @@ public class player_ability_manager : NetworkBehaviour
     {
         temporary_pet_id = save_manager.instance.local_data.pet_id[currentPetEquiped];
         temporary_pet_ability_set = ability_sets_[temporary_pet_id];
+        if (temporary_which_pet >= temporary_pet_ability_set.abs.Length)
+        {
+            return;
+        }
 
         ability_ref = ability_sets_[save_manager.instance.local_data.pet_id[currentPetEquiped]].abs[temporary_which_pet];
         temporary_ab_type = ability_sets_[save_manager.instance.local_data.pet_id[currentPetEquiped]].abs[temporary_which_pet].type;

@@ -18,7 +18,7 @@ public class camera_Shake : MonoBehaviour
             float x = Random.Range(-1f, 1f) * magnitude;
             float y = Random.Range(-1f, 1f) * magnitude;
 
-            transform.localPosition = Vector3.Lerp(originalPos, new Vector3(x, y, originalPos.z),t);
+            transform.localPosition = Vector3.Lerp(originalPos, new Vector3(originalPos.x + x, originalPos.y + y, originalPos.z),t);
 
             // we increase our elapsed variable by the time since our last frame
             elapsed += Time.deltaTime;

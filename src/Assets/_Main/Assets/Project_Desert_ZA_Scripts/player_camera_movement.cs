@@ -28,6 +28,11 @@ public class player_camera_movement : MonoBehaviour
         
     }
 
+    void OnDestroy()
+    {
+        input_ac_t.Disable();
+    }
+
 
     // Start is called before the first frame update
     void Start()
@@ -48,7 +53,7 @@ public class player_camera_movement : MonoBehaviour
         //== 1 unlock
         //== 2 lock
 
-        if (mouseLocked == true || c_state == 1)
+        if (mouseLocked == true && c_state != 2 || c_state == 1)
         {
             //unlock
             Cursor.lockState = CursorLockMode.None;

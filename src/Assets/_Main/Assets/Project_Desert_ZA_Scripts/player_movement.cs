@@ -53,6 +53,12 @@ public class player_movement : NetworkBehaviour
         input_ac_t.Player.jump.canceled += Input_onJumpEnd;
     }
 
+    public override void OnDestroy()
+    {
+        input_ac_t.Disable();
+        base.OnDestroy();
+    }
+
     float x_;
     float z_;
 
@@ -221,7 +227,7 @@ public class player_movement : NetworkBehaviour
             {
                 moveDirection = transform.right * force * dir;
             }
-            controller.Move(moveDirection * force * Time.deltaTime);
+            controller.Move(moveDirection * Time.deltaTime);
             yield return null;
         }
     }

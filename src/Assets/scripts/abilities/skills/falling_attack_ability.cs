@@ -34,11 +34,6 @@ public class falling_attack_ability : NetworkBehaviour
 
     private void OnCollisionEnter(Collision collision)
     {
-        if (!IsServer)
-        {
-            return;
-        }
-
         if (hasCollided)
         {
             return;
@@ -50,7 +45,7 @@ public class falling_attack_ability : NetworkBehaviour
         audio_source.clip = slam_sfx;
         audio_source.Play();
 
-        if (collision.transform.GetComponent<farming_area_script>() != null)
+        if (IsServer && collision.transform.GetComponent<farming_area_script>() != null)
         {
             farming_area_script f_ref = collision.transform.GetComponent<farming_area_script>();
             ab_farm_reward_ClientRpc(creator_of_ab, f_ref.capacity.Value);
