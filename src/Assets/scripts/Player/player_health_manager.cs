@@ -41,7 +41,7 @@ public class player_health_manager : NetworkBehaviour
 		Invoke("DelayedStart", 2f);
 		if (base.IsOwner)
 		{
-			manager.instance.health_change_Player_ServerRpc(base.OwnerClientId, 1, 2);
+			health_net.Value = 1;
 			save_manager.instance.give_me_my_data();
 			call_check_stats(should_Max_Regen: true);
 			StartCoroutine(do_a_tick());
