@@ -49,8 +49,7 @@ public class headbob : MonoBehaviour
 		{
 			bobTimer += Time.deltaTime * walkBobSpeed;
 			float newY = defaultYPos + Mathf.Sin(bobTimer) * walkBobAmount;
-			float xTarget = x_;
-			float newX = Mathf.Sin(bobTimer) * walkBobAmount * xTarget;
+			float newX = Mathf.Sin(bobTimer) * walkBobAmount * x_;
 
 			transform.localPosition = new Vector3(newX, newY, transform.localPosition.z);
 		}

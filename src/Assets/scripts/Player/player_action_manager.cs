@@ -57,20 +57,20 @@ public class player_action_manager : NetworkBehaviour
 	}
 	private void Start()
 	{
-		if (base.IsOwner)
+		if (IsOwner)
 		{
 			manager.instance.player_action_ref = this;
 			manager.instance.player_UI = player_ui;
-			base.gameObject.layer = 31;
+			gameObject.layer = 31;
 			input_ac_manager = new Input_ac_manager();
 			input_ac_manager.Enable();
 			input_ac_manager.Player.interact.performed += Input_onInteract;
 			input_ac_manager.Player.fire1.performed += Input_onFire1;
 		}
-		else if (!base.IsOwner)
+		else if (!IsOwner)
 		{
-			player_ui.SetActive(value: false);
-			base.gameObject.layer = 30;
+			player_ui.SetActive(false);
+			gameObject.layer = 30;
 		}
 	}
 	public override void OnDestroy()
@@ -83,7 +83,7 @@ public class player_action_manager : NetworkBehaviour
 	}
 	private void Update()
 	{
-		if (base.IsOwner)
+		if (IsOwner)
 		{
 			ui_refresh();
 		}
@@ -103,18 +103,18 @@ public class player_action_manager : NetworkBehaviour
 	}
 	private void trigger_logic()
 	{
-		if (Physics.SphereCast(ray_point.position, 0.2f, ray_point.forward, out var hitInfo, float.PositiveInfinity, ~(int)ignoreLayer))
+		if (Physics.SphereCast(ray_point.position, 0.2f, ray_point.forward, out var hitInfo, float.PositiveInfinity, ~ignoreLayer))
 		{
 			if (hitInfo.transform.CompareTag("Player") && !isSwinging && !isDigging)
 			{
 				current_Target = hitInfo.transform;
 				hit_pos = hitInfo.point;
-				float num = Vector3.Distance(base.transform.position, hitInfo.transform.position);
-				if (num < 3f)
+				float distance = Vector3.Distance(transform.position, hitInfo.transform.position);
+				if (distance < 3f)
 				{
 					swing_coroutine = StartCoroutine(swing_sequence());
 				}
-				else if (num < 30f && (double)num > 7.5)
+				else if (distance < 30f && distance > 7.5f)
 				{
 					swing_coroutine = StartCoroutine(quick_swing_sequence(hitInfo.point));
 				}
@@ -125,12 +125,12 @@ public class player_action_manager : NetworkBehaviour
 			{
 				current_Target = hitInfo.transform;
 				hit_pos = hitInfo.point;
-				float num2 = Vector3.Distance(base.transform.position, hitInfo.point);
-				if (num2 < 3f)
+				float distance = Vector3.Distance(transform.position, hitInfo.point);
+				if (distance < 3f)
 				{
 					StartCoroutine(swing_sequence());
 				}
-				else if (num2 < 30f && (double)num2 > 7.5)
+				else if (distance < 30f && distance > 7.5f)
 				{
 					StartCoroutine(quick_swing_sequence(hitInfo.point));
 				}
@@ -140,7 +140,7 @@ public class player_action_manager : NetworkBehaviour
 			if (hitInfo.transform.CompareTag("farm_area") && !isDigging && !isSwinging)
 			{
 				farming_area_script hit_area = hitInfo.transform.GetComponent<farming_area_script>();
-				if (hitInfo.transform.GetComponent<farming_area_script>().capacity.Value > 0 && Vector3.Distance(base.transform.position, hitInfo.point) < 3f)
+				if (hit_area.capacity.Value > 0 && Vector3.Distance(transform.position, hitInfo.point) < 3f)
 				{
 					StartCoroutine(dig_sequence(hit_area.farming_yield_from_field, hit_area, hitInfo.point));
 				}
@@ -149,7 +149,7 @@ public class player_action_manager : NetworkBehaviour
 	}
 	private void interact_logic()
 	{
-		if (!Physics.SphereCast(ray_point.position, 0.2f, ray_point.forward, out var hitInfo, float.PositiveInfinity, ~(int)ignoreLayer))
+		if (!Physics.SphereCast(ray_point.position, 0.2f, ray_point.forward, out var hitInfo, float.PositiveInfinity, ~ignoreLayer))
 		{
 			return;
 		}
@@ -177,68 +177,67 @@ public class player_action_manager : NetworkBehaviour
 	}
 	public void call_hits()
 	{
-		if (current_Target == null || !(Vector3.Distance(base.transform.position, hit_pos) < 4f))
+		if (current_Target == null || !(Vector3.Distance(transform.position, hit_pos) < 4f))
 		{
 			return;
 		}
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		num += base_dmg;
+		int total_dmg = 0;
+		int pet_dmg = 0;
+		int tool_yield = 0;
+		total_dmg += base_dmg;
 		if (ability_manager_ref.iS_A_PetEquiped)
 		{
-			num2 = pet_settings.instance.pet_dmg_local[ability_manager_ref.currentPetEquiped];
+			pet_dmg = pet_settings.instance.pet_dmg_local[ability_manager_ref.currentPetEquiped];
 		}
-		num += num2;
-		num3 += containers_manager.instance.container_data[save_manager.instance.local_data.tool_head].itemYield;
-		num3 += containers_manager.instance.container_data[save_manager.instance.local_data.tool_handle].itemYield;
-		num3 += containers_manager.instance.doodle_data[save_manager.instance.local_data.tool_doodle].itemYield;
-		num += num3;
-		int num4 = 0;
+		total_dmg += pet_dmg;
+		tool_yield += containers_manager.instance.container_data[save_manager.instance.local_data.tool_head].itemYield;
+		tool_yield += containers_manager.instance.container_data[save_manager.instance.local_data.tool_handle].itemYield;
+		tool_yield += containers_manager.instance.doodle_data[save_manager.instance.local_data.tool_doodle].itemYield;
+		total_dmg += tool_yield;
+		int crit_dmg = 0;
 		if (UnityEngine.Random.Range(0, 100) < 25)
 		{
-			num4 += health_Manager_ref.max_defense / 4;
-			Mathf.Round(num4);
+			crit_dmg += health_Manager_ref.max_defense / 4;
+			Mathf.Round(crit_dmg);
 		}
-		num += num4;
+		total_dmg += crit_dmg;
 		value_change_popUp.instance.call_a_dmg_popUp("", $"-{base_dmg}", current_Target.position, 2);
-		if (num4 > 0)
+		if (crit_dmg > 0)
 		{
-			value_change_popUp.instance.call_a_dmg_popUp("32CD32", $"•{num4}", current_Target.position, 2);
+			value_change_popUp.instance.call_a_dmg_popUp("32CD32", $"•{crit_dmg}", current_Target.position, 2);
 		}
 		if (ability_manager_ref.iS_A_PetEquiped)
 		{
-			value_change_popUp.instance.call_a_dmg_popUp("FFA500", $"-{num2}", current_Target.position, 2);
+			value_change_popUp.instance.call_a_dmg_popUp("FFA500", $"-{pet_dmg}", current_Target.position, 2);
 		}
 		if (current_Target.GetComponent<player_action_manager>() != null)
 		{
 			if (current_Target.GetComponent<player_action_manager>().iS_Attacking.Value)
 			{
 				StartCoroutine(tool_collision_());
-				GetComponent<player_movement>().add_Force_direction_public(state: false, -1, 2f, 0.2f);
+				GetComponent<player_movement>().add_Force_direction_public(false, -1, 2f, 0.2f);
 				return;
 			}
-			manager.instance.health_change_Player_ServerRpc(current_Target.GetComponent<NetworkObject>().OwnerClientId, num, 0);
-			dmg_stack_value += num;
+			manager.instance.health_change_Player_ServerRpc(current_Target.GetComponent<NetworkObject>().OwnerClientId, total_dmg, 0);
+			dmg_stack_value += total_dmg;
 			timer_dmg_stack = time_dmg_stack_max;
 		}
 		else
 		{
 			if (current_Target.GetComponent<boss_behaviour>() != null)
 			{
-				manager.instance.health_change_boss_ServerRpc(current_Target.GetComponent<NetworkObject>().NetworkObjectId, num, 0);
-				dmg_stack_value += num;
+				manager.instance.health_change_boss_ServerRpc(current_Target.GetComponent<NetworkObject>().NetworkObjectId, total_dmg, 0);
+				dmg_stack_value += total_dmg;
 				timer_dmg_stack = time_dmg_stack_max;
 			}
-			if (!(current_Target.GetComponent<entity_ai>() != null))
+			if (current_Target.GetComponent<entity_ai>() == null)
 			{
 				return;
 			}
-			manager.instance.health_change_basic_entity_ServerRpc(current_Target.GetComponent<NetworkObject>().NetworkObjectId, num, 0);
+			manager.instance.health_change_basic_entity_ServerRpc(current_Target.GetComponent<NetworkObject>().NetworkObjectId, total_dmg, 0);
 			if (current_Target.GetComponent<entity_ai>().isDead.Value)
 			{
-				List<lootTable> list = new List<lootTable>();
-				list = current_Target.GetComponent<entity_ai>().mob_loot_table;
+				List<lootTable> loot_list = current_Target.GetComponent<entity_ai>().mob_loot_table;
 				if (!current_Target.GetComponent<entity_ai>().isLooted)
 				{
 					save_manager.instance.local_data.pet_kill_count[ability_manager_ref.currentPetEquiped]++;
@@ -253,75 +252,75 @@ public class player_action_manager : NetworkBehaviour
 							quest_manager.instance.quest_.quest_Type.currentAmount++;
 						}
 					}
-					int num5 = current_Target.GetComponent<entity_ai>().mob_lvl;
-					num5 += num5 * 10;
-					item_msg_manager.instance.create_msg_obj("+", "XP", num5);
-					save_manager.instance.local_data.player_xp += num5;
-					int num6 = Mathf.RoundToInt(num5 / 5);
+					int xp_gain = current_Target.GetComponent<entity_ai>().mob_lvl;
+					xp_gain += xp_gain * 10;
+					item_msg_manager.instance.create_msg_obj("+", "XP", xp_gain);
+					save_manager.instance.local_data.player_xp += xp_gain;
+					int pet_xp_gain = Mathf.RoundToInt(xp_gain / 5);
 					for (int i = 0; i < 5; i++)
 					{
-						save_manager.instance.local_data.pet_xp[i] += num6;
+						save_manager.instance.local_data.pet_xp[i] += pet_xp_gain;
 					}
-					for (int j = 0; j < list.Count; j++)
+					for (int j = 0; j < loot_list.Count; j++)
 					{
-						if (UnityEngine.Random.Range(0, 100) < list[j].lootChance)
+						if (UnityEngine.Random.Range(0, 100) < loot_list[j].lootChance)
 						{
-							containers_manager.instance.add_item_to_containers(list[j].lootType, list[j].itemID, list[j].lootAmount);
-							item_msg_manager.instance.create_msg_obj("+", containers_manager.instance.container_data[list[j].itemID].itemName, list[j].lootAmount);
+							containers_manager.instance.add_item_to_containers(loot_list[j].lootType, loot_list[j].itemID, loot_list[j].lootAmount);
+							item_msg_manager.instance.create_msg_obj("+", containers_manager.instance.container_data[loot_list[j].itemID].itemName, loot_list[j].lootAmount);
 						}
 					}
 					save_manager.instance.save_only_();
 					current_Target.GetComponent<entity_ai>().gib_logic();
 				}
 			}
-			dmg_stack_value += num;
+			dmg_stack_value += total_dmg;
 			timer_dmg_stack = time_dmg_stack_max;
 		}
 	}
-	private IEnumerator dig_sequence(int yield_from_field, farming_area_script temp_ref, Vector3 _hit_point)
+	private IEnumerator dig_sequence(int yield_from_field, farming_area_script farm_area, Vector3 _hit_point)
 	{
 		isDigging = true;
-		dig_logic(yield_from_field, temp_ref, _hit_point);
+		dig_logic(yield_from_field, farm_area, _hit_point);
 		yield return new WaitForSeconds(dig_anim_clip.length);
-		animator.SetBool(dig_anim, value: false);
+		animator.SetBool(dig_anim, false);
 		isDigging = false;
 	}
-	private void dig_logic(int yield_from_field, farming_area_script temp_ref, Vector3 _hit_point)
+	private void dig_logic(int yield_from_field, farming_area_script farm_area, Vector3 _hit_point)
 	{
-		animator.SetBool(dig_anim, value: true);
+		animator.SetBool(dig_anim, true);
 		play_SFX.instance.play_sfx(dig_clip);
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		num3 += containers_manager.instance.container_data[save_manager.instance.local_data.tool_head].itemYield;
-		num3 += containers_manager.instance.container_data[save_manager.instance.local_data.tool_handle].itemYield;
-		num3 += containers_manager.instance.doodle_data[save_manager.instance.local_data.tool_doodle].itemYield;
+		int total_yield = 0;
+		int pet_yield = 0;
+		int tool_yield = 0;
+		tool_yield += containers_manager.instance.container_data[save_manager.instance.local_data.tool_head].itemYield;
+		tool_yield += containers_manager.instance.container_data[save_manager.instance.local_data.tool_handle].itemYield;
+		tool_yield += containers_manager.instance.doodle_data[save_manager.instance.local_data.tool_doodle].itemYield;
 		value_change_popUp.instance.call_a_dmg_popUp("C0C0C0", $"+{yield_from_field}", _hit_point, 0);
 		if (base_yield > 0)
 		{
 			value_change_popUp.instance.call_a_dmg_popUp("00FF00", $"+{base_yield}", _hit_point, 0);
 		}
-		if (num3 > 0)
+		if (tool_yield > 0)
 		{
-			value_change_popUp.instance.call_a_dmg_popUp("FFFF00", $"+{num3}", _hit_point, 0);
+			value_change_popUp.instance.call_a_dmg_popUp("FFFF00", $"+{tool_yield}", _hit_point, 0);
 		}
-		num += yield_from_field;
-		num += num3;
-		num += base_yield;
+		total_yield += yield_from_field;
+		total_yield += tool_yield;
+		total_yield += base_yield;
 		if (ability_manager_ref.iS_A_PetEquiped)
 		{
-			num2 = pet_settings.instance.pet_yield_local[ability_manager_ref.currentPetEquiped];
+			pet_yield = pet_settings.instance.pet_yield_local[ability_manager_ref.currentPetEquiped];
 		}
-		num += num2;
+		total_yield += pet_yield;
 		if (ability_manager_ref.iS_A_PetEquiped)
 		{
-			value_change_popUp.instance.call_a_dmg_popUp("FFA500", $"+{num2}", _hit_point, 0);
+			value_change_popUp.instance.call_a_dmg_popUp("FFA500", $"+{pet_yield}", _hit_point, 0);
 		}
 		if (run_a_loot_luck())
 		{
-			int num4 = UnityEngine.Random.Range(0, temp_ref.all_possible_doodles.Length);
-			containers_manager.instance.add_item_to_containers(1, temp_ref.all_possible_doodles[num4].doodle_ID, 1);
-			containers_manager.instance.call_a_doodle_find_animation(temp_ref.all_possible_doodles[num4]);
+			int doodle_index = UnityEngine.Random.Range(0, farm_area.all_possible_doodles.Length);
+			containers_manager.instance.add_item_to_containers(1, farm_area.all_possible_doodles[doodle_index].doodle_ID, 1);
+			containers_manager.instance.call_a_doodle_find_animation(farm_area.all_possible_doodles[doodle_index]);
 		}
 		if (weather_cycle.instance.iS_angel_event.Value && run_a_loot_luck())
 		{
@@ -329,28 +328,28 @@ public class player_action_manager : NetworkBehaviour
 		}
 		if (weather_cycle.instance.iS_greenhouse_event.Value)
 		{
-			num *= 2;
+			total_yield *= 2;
 		}
 		if (quest_manager.instance.quest_.isActive)
 		{
 			if (quest_manager.instance.quest_.quest_Type.quest_type == quest_Type.bone_gather)
 			{
-				quest_manager.instance.quest_.quest_Type.currentAmount += num;
+				quest_manager.instance.quest_.quest_Type.currentAmount += total_yield;
 			}
-			if (quest_manager.instance.quest_.quest_Type.quest_type == quest_Type.specific_bone_gather && temp_ref.farming_land_ID == quest_manager.instance.quest_.quest_Type.field_ID)
+			if (quest_manager.instance.quest_.quest_Type.quest_type == quest_Type.specific_bone_gather && farm_area.farming_land_ID == quest_manager.instance.quest_.quest_Type.field_ID)
 			{
-				quest_manager.instance.quest_.quest_Type.currentAmount += num;
+				quest_manager.instance.quest_.quest_Type.currentAmount += total_yield;
 			}
 		}
-		if (!base.IsServer)
+		if (!IsServer)
 		{
-			temp_ref.call_remove_capacity_ServerRpc(num);
+			farm_area.call_remove_capacity_ServerRpc(total_yield);
 		}
-		else if (base.IsServer)
+		else if (IsServer)
 		{
-			temp_ref.capacity.Value -= num;
+			farm_area.capacity.Value -= total_yield;
 		}
-		save_manager.instance.local_data.player_bones += num;
+		save_manager.instance.local_data.player_bones += total_yield;
 		save_manager.instance.local_data.pet_total_yield_count[ability_manager_ref.currentPetEquiped]++;
 		save_manager.instance.save_only_();
 	}
@@ -358,9 +357,9 @@ public class player_action_manager : NetworkBehaviour
 	{
 		isSwinging = true;
 		iS_Attacking.Value = true;
-		animator.SetBool(swing_anim, value: true);
+		animator.SetBool(swing_anim, true);
 		yield return new WaitForSeconds(swing_anim_clip.length);
-		animator.SetBool(swing_anim, value: false);
+		animator.SetBool(swing_anim, false);
 		iS_Attacking.Value = false;
 		isSwinging = false;
 	}
@@ -368,31 +367,31 @@ public class player_action_manager : NetworkBehaviour
 	{
 		isSwinging = true;
 		iS_Attacking.Value = true;
-		base.transform.position = current_Target.position;
-		animator.SetBool(quick_anim, value: true);
+		transform.position = current_Target.position;
+		animator.SetBool(quick_anim, true);
 		yield return new WaitForSeconds(1f);
-		animator.SetBool(quick_anim, value: false);
+		animator.SetBool(quick_anim, false);
 		iS_Attacking.Value = false;
 		isSwinging = false;
 	}
 	private IEnumerator tool_collision_()
 	{
-		animator.SetBool(swing_anim, value: false);
+		animator.SetBool(swing_anim, false);
 		StopCoroutine(swing_coroutine);
-		animator.SetBool(collide_anim, value: true);
+		animator.SetBool(collide_anim, true);
 		yield return new WaitForSeconds(1f);
-		animator.SetBool(collide_anim, value: false);
+		animator.SetBool(collide_anim, false);
 		iS_Attacking.Value = false;
 		isSwinging = false;
 	}
 	public bool run_a_loot_luck()
 	{
-		int num = 0;
-		num += base_loot_luck;
-		num += containers_manager.instance.container_data[save_manager.instance.local_data.tool_head].itemLootLuck;
-		num += containers_manager.instance.container_data[save_manager.instance.local_data.tool_handle].itemLootLuck;
-		num += containers_manager.instance.doodle_data[save_manager.instance.local_data.tool_doodle].itemLootLuck;
-		if (UnityEngine.Random.Range(0, 1000) < num)
+		int loot_luck = 0;
+		loot_luck += base_loot_luck;
+		loot_luck += containers_manager.instance.container_data[save_manager.instance.local_data.tool_head].itemLootLuck;
+		loot_luck += containers_manager.instance.container_data[save_manager.instance.local_data.tool_handle].itemLootLuck;
+		loot_luck += containers_manager.instance.doodle_data[save_manager.instance.local_data.tool_doodle].itemLootLuck;
+		if (UnityEngine.Random.Range(0, 1000) < loot_luck)
 		{
 			return true;
 		}

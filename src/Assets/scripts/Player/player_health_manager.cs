@@ -15,7 +15,7 @@ public class player_health_manager : NetworkBehaviour
 	public int regen_efficiency = 2;
 	[Header("Stats")]
 	public NetworkVariable<int> health_net = new NetworkVariable<int>();
-	public NetworkVariable<bool> isDead = new NetworkVariable<bool>(default(bool), NetworkVariableReadPermission.Everyone, NetworkVariableWritePermission.Owner);
+	public NetworkVariable<bool> isDead = new NetworkVariable<bool>(false, NetworkVariableReadPermission.Everyone, NetworkVariableWritePermission.Owner);
 	[Header("UI")]
 	public Slider health_bar;
 	public Slider krm_bar;
@@ -28,7 +28,7 @@ public class player_health_manager : NetworkBehaviour
 	public Animator external_anim;
 	public GameObject[] hands_anim_ect;
 	[Header("Other")]
-	public NetworkVariable<bool> iS_safeZone_net = new NetworkVariable<bool>(default(bool), NetworkVariableReadPermission.Everyone, NetworkVariableWritePermission.Owner);
+	public NetworkVariable<bool> iS_safeZone_net = new NetworkVariable<bool>(false, NetworkVariableReadPermission.Everyone, NetworkVariableWritePermission.Owner);
 	private bool canImmuneDie = true;
 	private bool canTakeFireDamage = true;
 	[Header("Active-Buffs/De")]
@@ -39,7 +39,7 @@ public class player_health_manager : NetworkBehaviour
 	private void Start()
 	{
 		Invoke("DelayedStart", 2f);
-		if (base.IsOwner)
+		if (IsOwner)
 		{
 			health_net.Value = 1;
 			save_manager.instance.give_me_my_data();
@@ -49,7 +49,7 @@ public class player_health_manager : NetworkBehaviour
 	}
 	private void DelayedStart()
 	{
-		if (base.IsOwner)
+		if (IsOwner)
 		{
 			call_check_stats(should_Max_Regen: true);
 		}
@@ -72,13 +72,13 @@ public class player_health_manager : NetworkBehaviour
 		karma_txt.text = max_karma.ToString();
 		if (should_Max_Regen)
 		{
-			manager.instance.health_change_Player_ServerRpc(base.OwnerClientId, max_health_local, 2);
+			manager.instance.health_change_Player_ServerRpc(OwnerClientId, max_health_local, 2);
 			sp = max_sp;
 		}
 	}
 	private void Update()
 	{
-		if (base.IsOwner)
+		if (IsOwner)
 		{
 			if (max_health_local < 1)
 			{
@@ -141,13 +141,13 @@ public class player_health_manager : NetworkBehaviour
 		}
 		if (canImmuneDie)
 		{
-			base.transform.position = manager.instance.spawn_points[Random.Range(0, manager.instance.spawn_points.Count)].position;
+			transform.position = manager.instance.spawn_points[Random.Range(0, manager.instance.spawn_points.Count)].position;
 		}
 		call_check_stats(should_Max_Regen: true);
 	}
 	private void OnTriggerEnter(Collider other)
 	{
-		if (!base.IsOwner)
+		if (!IsOwner)
 		{
 			return;
 		}
@@ -158,24 +158,24 @@ public class player_health_manager : NetworkBehaviour
 		}
 		if (other.tag == "damage_area")
 		{
-			damage_area_logic component = other.GetComponent<damage_area_logic>();
-			if (component.isContinous)
+			damage_area_logic area = other.GetComponent<damage_area_logic>();
+			if (area.isContinous)
 			{
 				return;
 			}
-			if (component.isCreatedByPlayer && component.creator_of_dmg_area == base.OwnerClientId)
+			if (area.isCreatedByPlayer && area.creator_of_dmg_area == OwnerClientId)
 			{
 				Debug.Log("Entered My Area.");
 			}
-			else if (component.damage > 0)
+			else if (area.damage > 0)
 			{
-				manager.instance.health_change_Player_ServerRpc(base.OwnerClientId, component.damage, 0);
+				manager.instance.health_change_Player_ServerRpc(OwnerClientId, area.damage, 0);
 			}
 		}
 	}
 	private void OnTriggerExit(Collider other)
 	{
-		if (!base.IsOwner)
+		if (!IsOwner)
 		{
 			return;
 		}
@@ -213,7 +213,7 @@ public class player_health_manager : NetworkBehaviour
 	{
 		if (health_net.Value < max_health_local)
 		{
-			manager.instance.health_change_Player_ServerRpc(base.OwnerClientId, regen_efficiency, 1);
+			manager.instance.health_change_Player_ServerRpc(OwnerClientId, regen_efficiency, 1);
 		}
 		if (sp < max_sp)
 		{
@@ -261,7 +261,7 @@ public class player_health_manager : NetworkBehaviour
 			{
 				damage += Random.Range(1, 5);
 			}
-			manager.instance.health_change_Player_ServerRpc(base.OwnerClientId, damage, 0);
+			manager.instance.health_change_Player_ServerRpc(OwnerClientId, damage, 0);
 		}
 	}
 	public void fear_logic()

@@ -27,28 +27,28 @@ public class player_visual_manager : NetworkBehaviour
 	{
 		p_mov = GetComponent<player_movement>();
 		Invoke("DelayedStart", 2f);
-		if (base.IsOwner)
+		if (IsOwner)
 		{
 			body.enabled = false;
 			for (int i = 0; i < accesories.Length; i++)
 			{
-				accesories[i].SetActive(value: false);
+				accesories[i].SetActive(false);
 			}
 			username_.text = "";
 			username_player_net.Value = new FixedString32Bytes(manager.instance.playerUsername);
 		}
-		else if (!base.IsOwner)
+		else if (!IsOwner)
 		{
 			body.enabled = true;
 			for (int j = 0; j < accesories.Length; j++)
 			{
-				accesories[j].SetActive(value: true);
+				accesories[j].SetActive(true);
 			}
 		}
 	}
 	private void DelayedStart()
 	{
-		if (!base.IsOwner && !base.IsOwner)
+		if (!IsOwner)
 		{
 			username_.text = username_player_net.Value.ToString();
 		}
@@ -64,11 +64,11 @@ public class player_visual_manager : NetworkBehaviour
 	}
 	private void Update()
 	{
-		if (base.IsOwner)
+		if (IsOwner)
 		{
 			if (p_mov.iS_grounded)
 			{
-				if (current_pos != base.transform.position)
+				if (current_pos != transform.position)
 				{
 					animator.SetBool(walk_anim, value: true);
 				}
@@ -83,7 +83,7 @@ public class player_visual_manager : NetworkBehaviour
 				animator.SetBool(jump_anim, value: true);
 				animator.SetBool(walk_anim, value: false);
 			}
-			current_pos = base.transform.position;
+			current_pos = transform.position;
 		}
 	}
 }

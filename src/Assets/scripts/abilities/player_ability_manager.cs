@@ -44,7 +44,7 @@ public class player_ability_manager : NetworkBehaviour
     public Transform ability_spawn_point;
     public Transform camera_;
 
-    private int temporary_which_pet;
+    private int temporary_which_ability;
     private int temporary_pet_id;
 
     private int temporary_ab_type;
@@ -119,10 +119,10 @@ public class player_ability_manager : NetworkBehaviour
         StartCoroutine(unequip_pet(false, false));
     }
 
-    void Input_petAb1(UnityEngine.InputSystem.InputAction.CallbackContext obj) { temporary_which_pet = 0; triggerAbility(); }
-    void Input_petAb2(UnityEngine.InputSystem.InputAction.CallbackContext obj) { temporary_which_pet = 1; triggerAbility(); }
-    void Input_petAb3(UnityEngine.InputSystem.InputAction.CallbackContext obj) { temporary_which_pet = 2; triggerAbility(); }
-    void Input_petAb4(UnityEngine.InputSystem.InputAction.CallbackContext obj) { temporary_which_pet = 3; triggerAbility(); }
+    void Input_petAb1(UnityEngine.InputSystem.InputAction.CallbackContext obj) { temporary_which_ability = 0; triggerAbility(); }
+    void Input_petAb2(UnityEngine.InputSystem.InputAction.CallbackContext obj) { temporary_which_ability = 1; triggerAbility(); }
+    void Input_petAb3(UnityEngine.InputSystem.InputAction.CallbackContext obj) { temporary_which_ability = 2; triggerAbility(); }
+    void Input_petAb4(UnityEngine.InputSystem.InputAction.CallbackContext obj) { temporary_which_ability = 3; triggerAbility(); }
 
     void triggerAbility()
     {
@@ -139,13 +139,13 @@ public class player_ability_manager : NetworkBehaviour
     {
         temporary_pet_id = save_manager.instance.local_data.pet_id[currentPetEquiped];
         temporary_pet_ability_set = ability_sets_[temporary_pet_id];
-        if (temporary_which_pet >= temporary_pet_ability_set.abs.Length)
+        if (temporary_which_ability >= temporary_pet_ability_set.abs.Length)
         {
             return;
         }
 
-        ability_ref = ability_sets_[save_manager.instance.local_data.pet_id[currentPetEquiped]].abs[temporary_which_pet];
-        temporary_ab_type = ability_sets_[save_manager.instance.local_data.pet_id[currentPetEquiped]].abs[temporary_which_pet].type;
+        ability_ref = ability_sets_[save_manager.instance.local_data.pet_id[currentPetEquiped]].abs[temporary_which_ability];
+        temporary_ab_type = ability_sets_[save_manager.instance.local_data.pet_id[currentPetEquiped]].abs[temporary_which_ability].type;
 
 
         if (ability_ref.sp_cost > GetComponent<player_health_manager>().sp)
@@ -158,7 +158,7 @@ public class player_ability_manager : NetworkBehaviour
 
         if (temporary_ab_type == 0)
         {
-            animator.SetTrigger(temporary_pet_ability_set.abs_anim[temporary_which_pet]);
+            animator.SetTrigger(temporary_pet_ability_set.abs_anim[temporary_which_ability]);
         }
         if (temporary_ab_type == 1)
         {

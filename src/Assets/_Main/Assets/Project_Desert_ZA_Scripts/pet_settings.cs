@@ -85,13 +85,13 @@ public class pet_settings : MonoBehaviour
             call_level_calculation(i);
             call_star_calculation(i);
             pet_icon_local[i].sprite = all_pets_data_ref[save_manager.instance.local_data.pet_id[i]].pet_icon;
-            name_txt_local[i].text = pet_name_local[i].ToString();
+            name_txt_local[i].text = pet_name_local[i];
             dmg_txt_local[i].text = string.Format("DMG:{0}",pet_dmg_local[i]);
             karma_txt_local[i].text = string.Format("KRM:{0}",pet_karma_local[i]);
             defense_txt_local[i].text = string.Format("DFN:{0}",pet_defense_local[i]);
             oh_txt_local[i].text = string.Format("OH:{0}",pet_oh_local[i]);
             yield_txt_local[i].text = string.Format("YLD:{0}",pet_yield_local[i]);
-            rarity_txt_local[i].text = pet_rarity_local[i].ToString();
+            rarity_txt_local[i].text = pet_rarity_local[i];
             
             //once all data is set and stuff is called, do reset of anything != null
             stars_manager_local[i].call_star_reset();

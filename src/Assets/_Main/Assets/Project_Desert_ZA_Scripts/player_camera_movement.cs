@@ -93,11 +93,8 @@ public class player_camera_movement : MonoBehaviour
 
         yRot += mouseX;
 
-        Quaternion targetRotationX = Quaternion.Euler(0,0,0);
-        Quaternion targetRotationY = Quaternion.Euler(0,0,0);
-
-        targetRotationX = Quaternion.Euler(xRot, 0, 0);
-        targetRotationY = Quaternion.Euler(0, yRot, 0);
+        Quaternion targetRotationX = Quaternion.Euler(xRot, 0, 0);
+        Quaternion targetRotationY = Quaternion.Euler(0, yRot, 0);
 
         if (smooth)
         {

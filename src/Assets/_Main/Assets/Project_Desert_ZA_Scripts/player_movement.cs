@@ -244,13 +244,12 @@ public class player_movement : NetworkBehaviour
         Accelerate(wishDir, wishSpeed, air_acceleration);
 
         // Clamp horizontal speed
-        float temp = new Vector3(velocity.x, 0, velocity.z).magnitude;
+        float horizontal_speed = new Vector3(velocity.x, 0, velocity.z).magnitude;
 
-        if (temp > max_speed_limit)
+        if (horizontal_speed > max_speed_limit)
         {
-            float maxSpeed = max_speed_limit;
-            velocity.x *= maxSpeed / temp;
-            velocity.z *= maxSpeed / temp;
+            velocity.x *= max_speed_limit / horizontal_speed;
+            velocity.z *= max_speed_limit / horizontal_speed;
         }
     }
 
