@@ -88,7 +88,7 @@ public class manager : NetworkBehaviour
             ban_msg.SetActive(true);
             Cursor.lockState = CursorLockMode.None;
             SceneManager.LoadScene(0);
-            base.NetworkManager.Shutdown();
+            NetworkManager.Shutdown();
         }
     }
 
@@ -97,20 +97,20 @@ public class manager : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     public void health_change_boss_ServerRpc(ulong Obj_ID, int INPUT, int TYPE, ServerRpcParams rpc_params = default)
     {
-        if (base.IsServer && may_change_player(NetworkManager.ServerClientId, TYPE, rpc_params))
+        if (IsServer && may_change_player(NetworkManager.ServerClientId, TYPE, rpc_params))
         {
-            boss_behaviour B_ = NetworkManager.Singleton.SpawnManager.SpawnedObjects[Obj_ID].GetComponent<boss_behaviour>();
+            boss_behaviour boss = NetworkManager.Singleton.SpawnManager.SpawnedObjects[Obj_ID].GetComponent<boss_behaviour>();
             if (TYPE == 0)
             {
-                B_.health_net.Value -= INPUT;
+                boss.health_net.Value -= INPUT;
             }
             else if (TYPE == 1)
             {
-                B_.health_net.Value += INPUT;
+                boss.health_net.Value += INPUT;
             }
             else if (TYPE == 2)
             {
-                B_.health_net.Value = INPUT;
+                boss.health_net.Value = INPUT;
             }
         }
     }
@@ -118,20 +118,20 @@ public class manager : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     public void health_change_basic_entity_ServerRpc(ulong Obj_ID, int INPUT, int TYPE, ServerRpcParams rpc_params = default)
     {
-        if (base.IsServer && may_change_player(NetworkManager.ServerClientId, TYPE, rpc_params))
+        if (IsServer && may_change_player(NetworkManager.ServerClientId, TYPE, rpc_params))
         {
-            entity_ai B_ = NetworkManager.Singleton.SpawnManager.SpawnedObjects[Obj_ID].GetComponent<entity_ai>();
+            entity_ai entity = NetworkManager.Singleton.SpawnManager.SpawnedObjects[Obj_ID].GetComponent<entity_ai>();
             if (TYPE == 0)
             {
-                B_.health_net.Value -= INPUT;
+                entity.health_net.Value -= INPUT;
             }
             else if (TYPE == 1)
             {
-                B_.health_net.Value += INPUT;
+                entity.health_net.Value += INPUT;
             }
             else if (TYPE == 2)
             {
-                B_.health_net.Value = INPUT;
+                entity.health_net.Value = INPUT;
             }
         }
     }
@@ -139,21 +139,21 @@ public class manager : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     public void health_change_Player_ServerRpc(ulong player_ID, int INPUT, int TYPE, ServerRpcParams rpc_params = default)
     {
-        if (base.IsServer && may_change_player(player_ID, TYPE, rpc_params))
+        if (IsServer && may_change_player(player_ID, TYPE, rpc_params))
         {
-            player_health_manager PM_ = NetworkManager.Singleton.ConnectedClients[player_ID].PlayerObject.GetComponent<player_health_manager>();
-            if (PM_.iS_safeZone_net.Value == true) return;
+            player_health_manager player_health = NetworkManager.Singleton.ConnectedClients[player_ID].PlayerObject.GetComponent<player_health_manager>();
+            if (player_health.iS_safeZone_net.Value == true) return;
             if (TYPE == 0)
             {
-                PM_.health_net.Value -= INPUT;
+                player_health.health_net.Value -= INPUT;
             }
             else if (TYPE == 1)
             {
-                PM_.health_net.Value += INPUT;
+                player_health.health_net.Value += INPUT;
             }
             else if (TYPE == 2)
             {
-                PM_.health_net.Value = INPUT;
+                player_health.health_net.Value = INPUT;
             }
         }
     }
@@ -168,10 +168,10 @@ public class manager : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     public void effect_change_Player_ServerRpc(ulong player_ID, int INPUT, int effect_type, ServerRpcParams rpc_params = default)
     {
-        if (base.IsServer && may_change_player(player_ID, -1, rpc_params))
+        if (IsServer && may_change_player(player_ID, -1, rpc_params))
         {
-            player_health_manager PM_ = NetworkManager.Singleton.ConnectedClients[player_ID].PlayerObject.GetComponent<player_health_manager>();
-            PM_.receive_effect(effect_type, INPUT);
+            player_health_manager player_health = NetworkManager.Singleton.ConnectedClients[player_ID].PlayerObject.GetComponent<player_health_manager>();
+            player_health.receive_effect(effect_type, INPUT);
         }
     }
 
@@ -206,28 +206,28 @@ public class manager : NetworkBehaviour
 
     public void spawn_enemy(int EnemyType, Vector3 PosSpawn, enemy_spawner spawner)
     {
-        GameObject temp = Instantiate(enemy_List[EnemyType].gameObject, PosSpawn, Quaternion.identity);
-        entity_ai T = temp.GetComponent<entity_ai>();
+        GameObject enemy_obj = Instantiate(enemy_List[EnemyType].gameObject, PosSpawn, Quaternion.identity);
+        entity_ai enemy_ai = enemy_obj.GetComponent<entity_ai>();
         if (spawner != null)
         {
-            T.my_spawner_ = spawner;
-            T.isMadeBySpawner = true;
+            enemy_ai.my_spawner_ = spawner;
+            enemy_ai.isMadeBySpawner = true;
         }
-        temp.GetComponent<NetworkObject>().Spawn();
+        enemy_obj.GetComponent<NetworkObject>().Spawn();
     }
 
     [ServerRpc(RequireOwnership = false)]
     public void spawn_ab_obj_ServerRpc(int AbObjType, Vector3 PosSpawn, float despawnTime, ulong playerID)
     {
 
-        GameObject temp = Instantiate(ab_obj_List[AbObjType].gameObject, PosSpawn, Quaternion.identity);
+        GameObject ab_obj = Instantiate(ab_obj_List[AbObjType].gameObject, PosSpawn, Quaternion.identity);
 
-        if (temp.GetComponent<falling_attack_ability>() != null)
+        if (ab_obj.GetComponent<falling_attack_ability>() != null)
         {
-            temp.GetComponent<falling_attack_ability>().creator_of_ab = playerID;
+            ab_obj.GetComponent<falling_attack_ability>().creator_of_ab = playerID;
         }
 
-        temp.GetComponent<NetworkObject>().Spawn();
-        StartCoroutine(despawn_obj4Server(temp.GetComponent<NetworkObject>().NetworkObjectId, despawnTime));
+        ab_obj.GetComponent<NetworkObject>().Spawn();
+        StartCoroutine(despawn_obj4Server(ab_obj.GetComponent<NetworkObject>().NetworkObjectId, despawnTime));
     }
 }

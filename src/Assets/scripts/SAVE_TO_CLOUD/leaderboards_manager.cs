@@ -25,7 +25,7 @@ public class leaderboards_manager : MonoBehaviour
     }
     public async void addScoreToLeaderboard(string leader_board_id, long count)
     {
-        var scoreResponse = await LeaderboardsService.Instance.AddPlayerScoreAsync(leader_board_id, (double)count);
+        var scoreResponse = await LeaderboardsService.Instance.AddPlayerScoreAsync(leader_board_id, count);
 
         string serializedScore = Newtonsoft.Json.JsonConvert.SerializeObject(scoreResponse);
         Debug.Log(serializedScore);
@@ -34,13 +34,13 @@ public class leaderboards_manager : MonoBehaviour
     {
         var scoresResponse = await LeaderboardsService.Instance.GetScoresAsync(board_ids[board_picked]);
 
-        string tst = "";
+        string board_text = "";
 
         for (int i = 0; i < scoresResponse.Results.Count; i++)
         {
-            tst += $"{i + 1}. {scoresResponse.Results[i].PlayerName}: {scoresResponse.Results[i].Score}\n";
+            board_text += $"{i + 1}. {scoresResponse.Results[i].PlayerName}: {scoresResponse.Results[i].Score}\n";
         }
-        Debug.Log(tst);
-        boards_txt[board_picked].text = tst;
+        Debug.Log(board_text);
+        boards_txt[board_picked].text = board_text;
     }
 }
