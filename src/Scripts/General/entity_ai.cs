@@ -87,11 +87,11 @@ public class entity_ai : NetworkBehaviour
 	private void initInfo()
 	{
 		health_bar.maxValue = mob_maxHealth;
-		string f = "";
-		if (isImmuneToFire) { f = f + "<sprite index=0>"; }
-		if (isImmuneToKarma) { f = f + "<sprite index=2>"; }
-		if (isImmuneToRanged) { f = f + "<sprite index=1>"; }
-		info_txt.text = mob_name + " : Level:" + mob_lvl + " : [ " + f + " ]";
+		string immunity_icons = "";
+		if (isImmuneToFire) { immunity_icons = immunity_icons + "<sprite index=0>"; }
+		if (isImmuneToKarma) { immunity_icons = immunity_icons + "<sprite index=2>"; }
+		if (isImmuneToRanged) { immunity_icons = immunity_icons + "<sprite index=1>"; }
+		info_txt.text = mob_name + " : Level:" + mob_lvl + " : [ " + immunity_icons + " ]";
 		health_count_txt.text = health_net.Value + "/" + mob_maxHealth;
 	}
 	// Update is called once per frame 
@@ -217,7 +217,7 @@ public class entity_ai : NetworkBehaviour
 	}
 	private void states_logic()
     {
-		isMoving = (agent.velocity.magnitude > 0) ? true : false;
+		isMoving = agent.velocity.magnitude > 0;
 		state = (health_net.Value < 1) ? ai_Simple_States.die : state;
 	}
 
@@ -265,15 +265,15 @@ public class entity_ai : NetworkBehaviour
 	IEnumerator refreshTarget()
 	{
 		// Get all the player holograms objects
-		GameObject[] g = GameObject.FindGameObjectsWithTag("Player");
-		float mS = mob_alert_range; //min_store
-		for (int jk = 0; jk < g.Length; jk++)
+		GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+		float min_distance = mob_alert_range;
+		for (int i = 0; i < players.Length; i++)
 		{
-			float h = Vector3.Distance(g[jk].transform.position, transform.position);
-			if (h < mS)
+			float distance = Vector3.Distance(players[i].transform.position, transform.position);
+			if (distance < min_distance)
 			{
-				mS = h;
-				currentTarget = g[jk].transform;
+				min_distance = distance;
+				currentTarget = players[i].transform;
 			}
 		}
 		yield return new WaitForSeconds(1.5f);

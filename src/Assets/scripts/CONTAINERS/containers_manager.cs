@@ -135,7 +135,6 @@ public class containers_manager : MonoBehaviour
                 for (int i = 0; i < doodles_.Count; i++)
                 {
                     doodles_[i].count = save_manager.instance.local_data.doodles[i];
-                    doodles_[i].count = save_manager.instance.local_data.doodles[i];
                     doodles_[i].ui_refresh();
                 }
             }

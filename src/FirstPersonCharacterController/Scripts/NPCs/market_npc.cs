@@ -93,15 +93,13 @@ public class market_npc : MonoBehaviour
     void view_materials()
     {
         //change material
-        Material[] temp = display_tool.materials;
-        temp[0] = display_tool.materials[0];
-        temp[1] = display_tool.materials[1];
+        Material[] tool_materials = display_tool.materials;
 
-        temp[0] = display_materials[active_handle_material];
-        temp[1] = display_materials[active_head_material];
+        tool_materials[0] = display_materials[active_handle_material];
+        tool_materials[1] = display_materials[active_head_material];
 
         doodle_image.sprite = containers_manager.instance.doodle_data[active_doodle].doodle_Icon;
 
-        display_tool.materials = temp;
+        display_tool.materials = tool_materials;
     }
 }

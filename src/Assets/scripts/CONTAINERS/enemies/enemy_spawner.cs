@@ -41,14 +41,14 @@ public class enemy_spawner : NetworkBehaviour
     System.Collections.IEnumerator spawner_cycle()
     {
         yield return new WaitForSeconds(timer_before_spawn);
-        Vector3 random = new Vector3(Random.Range(transform.position.x + Max_x, transform.position.x + Min_x), transform.position.y, Random.Range(transform.position.z + Max_z, transform.position.z + Min_z));
-        manager.instance.spawn_enemy(enemy_obj, random, this);
+        Vector3 spawn_pos = new Vector3(Random.Range(transform.position.x + Max_x, transform.position.x + Min_x), transform.position.y, Random.Range(transform.position.z + Max_z, transform.position.z + Min_z));
+        manager.instance.spawn_enemy(enemy_obj, spawn_pos, this);
         countForMiniBoss++;
         howManySpawned++;
 
         if (countForMiniBoss > till_boss)
         {
-            manager.instance.spawn_enemy(enemy_obj + 1, random, this);
+            manager.instance.spawn_enemy(enemy_obj + 1, spawn_pos, this);
             countForMiniBoss = 0;
         }
         yield return new WaitUntil(() => howManySpawned < maxSpawn);

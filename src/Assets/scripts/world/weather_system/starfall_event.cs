@@ -32,15 +32,15 @@ public class starfall_event : NetworkBehaviour
     IEnumerator spawn_stars_sequence()
     {
         star_spawn_delay_check = true;
-        ulong max_player_amount = (ulong)NetworkManager.Singleton.ConnectedClients.Count;
+        int max_player_amount = NetworkManager.Singleton.ConnectedClients.Count;
 
-        for (ulong i = 0; i < max_player_amount; i++)
+        for (int i = 0; i < max_player_amount; i++)
         {
-            Vector3 temp_starfall_objSpawnPose = NetworkManager.Singleton.ConnectedClientsList[(int)i].PlayerObject.transform.position;
+            Vector3 temp_starfall_objSpawnPose = NetworkManager.Singleton.ConnectedClientsList[i].PlayerObject.transform.position;
             Vector3 temp_pose = new Vector3(temp_starfall_objSpawnPose.x, temp_starfall_objSpawnPose.y += falling_height, temp_starfall_objSpawnPose.z);
 
             GameObject spawned_star_obj = Instantiate(starfall_star_obj, temp_pose, Quaternion.identity);
-            spawned_star_obj.GetComponent<starfall_star_logic>().currentTarget = NetworkManager.Singleton.ConnectedClientsList[(int)i].PlayerObject.gameObject;
+            spawned_star_obj.GetComponent<starfall_star_logic>().currentTarget = NetworkManager.Singleton.ConnectedClientsList[i].PlayerObject.gameObject;
             spawned_star_obj.GetComponent<NetworkObject>().Spawn(false);
       
         }

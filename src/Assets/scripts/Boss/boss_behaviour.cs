@@ -175,13 +175,13 @@ public class boss_behaviour : NetworkBehaviour
         isRefreshTarget = true;
         GameObject[] all_targets = GameObject.FindGameObjectsWithTag("Player");
 
-        float dist = attack_range;
+        float min_dist = attack_range;
         for (int i = 0; i < all_targets.Length; i++)
         {
-            float dist_ = Vector3.Distance(all_targets[i].transform.position, transform.position);
-            if (dist_ < dist)
+            float dist = Vector3.Distance(all_targets[i].transform.position, transform.position);
+            if (dist < min_dist)
             {
-                dist = dist_;
+                min_dist = dist;
                 target_main = all_targets[i].transform;
             }
         }
