@@ -82,43 +82,43 @@ public class evl_manager : MonoBehaviour
         {
             if(rarity_index == 4 || save_manager.instance.local_data.player_treats < rollCost)
             {
-                item_msg_manager.instance.create_msg_obj("-", "Treats", 1000);
+                item_msg_manager.instance.create_msg_obj("-", "Treats", rollCost);
 
                 evl_add(dog_to_change, rarity_index, false, false);
             } else
             {
                 evl_chance_roll(dog_to_change);
-                item_msg_manager.instance.create_msg_obj("-", "Treats", 1000);
+                item_msg_manager.instance.create_msg_obj("-", "Treats", rollCost);
             }
         } else if (tillMythic.isOn == true)
         {
             if (rarity_index == 5 || save_manager.instance.local_data.player_treats < rollCost)
             {
-                item_msg_manager.instance.create_msg_obj("-", "Treats", 1000);
+                item_msg_manager.instance.create_msg_obj("-", "Treats", rollCost);
 
                 evl_add(dog_to_change, rarity_index, false, false);
             }
             else
             {
                 evl_chance_roll(dog_to_change);
-                item_msg_manager.instance.create_msg_obj("-", "Treats", 1000);
+                item_msg_manager.instance.create_msg_obj("-", "Treats", rollCost);
             }
         } else if (tillJackOfAllTrades.isOn == true)
         {
             if (rarity_index == 6 || save_manager.instance.local_data.player_treats < rollCost)
             {
-                item_msg_manager.instance.create_msg_obj("-", "Treats", 1000);
+                item_msg_manager.instance.create_msg_obj("-", "Treats", rollCost);
 
                 evl_add(dog_to_change, rarity_index, false, false);
             }
             else
             {
                 evl_chance_roll(dog_to_change);
-                item_msg_manager.instance.create_msg_obj("-", "Treats", 1000);
+                item_msg_manager.instance.create_msg_obj("-", "Treats", rollCost);
             }
         } else
         {
-            item_msg_manager.instance.create_msg_obj("-", "Treats", 1000);
+            item_msg_manager.instance.create_msg_obj("-", "Treats", rollCost);
 
             evl_add(dog_to_change, rarity_index, false, false);
         }

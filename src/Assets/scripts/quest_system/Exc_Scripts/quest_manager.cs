@@ -96,11 +96,11 @@ public class quest_manager : MonoBehaviour
                     item_msg_manager.instance.create_msg_obj("+", "XP", quest_.xpReward);
                 }
 
-                int x = Mathf.RoundToInt(quest_.xpReward / 5);
+                int pet_xp_gain = Mathf.RoundToInt(quest_.xpReward / 5);
 
                 for (int i = 0; i < 5; i++)
                 {
-                    save_manager.instance.local_data.pet_xp[i] += x;
+                    save_manager.instance.local_data.pet_xp[i] += pet_xp_gain;
                 }
 
                 save_manager.instance.local_data.player_treats += quest_.treatsReward;
